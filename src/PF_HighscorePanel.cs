@@ -1,0 +1,22 @@
+using UnityEngine;
+using TMPro;
+
+public class PF_HighscorePanel : MonoBehaviour {
+
+	public TextMeshProUGUI titleLabel;
+
+	public TextMeshProUGUI highScoreLabel;
+
+    /// <summary>
+    /// Shows the score as plain digits, without separators or padding.
+    /// </summary>
+    public void SetTitle(string mode)
+    {
+        titleLabel.text = mode;
+    }
+
+    public void SetScore(int score)
+    {
+        highScoreLabel.text = score.ToString();
+    }
+}

@@ -1,0 +1,50 @@
+using UnityEngine;
+using Rewired;
+using TMPro;
+
+public class PF_InputDisplay : MonoBehaviour
+{
+    public enum Inputs
+    {
+        ATTACK,
+        SWAP,
+        HYPE,
+        CANCEL_SWAP,
+        MOVE
+    }
+
+    public ControllerInputDisplay[] inputDisplayElements;
+
+    /// <summary>
+    /// Every prompt element is given the same controller type and name.
+    /// </summary>
+    public void Setup(ControllerType type, string controllerName = "")
+    {
+        for (int i = 0; i < inputDisplayElements.Length; i++)
+        {
+            inputDisplayElements[i].SetCurrentController(type, controllerName);
+        }
+    }
+
+    /// <summary>
+    /// Elements 0 to 4 are toggled in Inputs enum order, so the array needs at least five entries
+    /// in that order.
+    /// </summary>
+    public void ShowInputs(bool attack, bool swap, bool hype, bool cancel, bool move)
+    {
+        this.gameObject.SetActive(true);
+        inputDisplayElements[0].gameObject.SetActive(attack);
+        inputDisplayElements[1].gameObject.SetActive(swap);
+        inputDisplayElements[2].gameObject.SetActive(hype);
+        inputDisplayElements[3].gameObject.SetActive(cancel);
+        inputDisplayElements[4].gameObject.SetActive(move);
+    }
+
+    /// <summary>
+    /// Hides the whole panel; the per-element states stay as they were.
+    /// </summary>
+    public void HideInputs()
+    {
+        this.gameObject.SetActive(false);
+    }
+}

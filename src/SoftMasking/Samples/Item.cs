@@ -1,0 +1,43 @@
+using UnityEngine;
+using UnityEngine.UI;
+
+namespace SoftMasking.Samples
+{
+    public class Item : MonoBehaviour
+    {
+        public Image image;
+        public Text title;
+        public Text description;
+        public RectTransform healthBar;
+        public RectTransform damageBar;
+
+        /// <summary>
+        /// health and damage are expected in 0–1 because they set the right anchor. For example,
+        /// 0.5 fills half the parent width. Any reference left unassigned is skipped.
+        /// </summary>
+        public void Set(string name, Sprite sprite, Color color, float health, float damage)
+        {
+            if (image)
+            {
+                image.sprite = sprite;
+                image.color = color;
+            }
+            if (title)
+            {
+                title.text = name;
+            }
+            if (description)
+            {
+                description.text = "The short description of " + name;
+            }
+            if (healthBar)
+            {
+                healthBar.anchorMax = new Vector2(health, 1);
+            }
+            if (damageBar)
+            {
+                damageBar.anchorMax = new Vector2(damage, 1);
+            }
+        }
+    }
+}
