@@ -82,13 +82,13 @@ public class PF_Character_Mama : PF_Character {
         // their side.
         GameObject shockWave = Instantiate(specialShockwavePrefab, this.transform.position, Quaternion.identity);
         PhysicsUtility.SetLayerRecursively(shockWave, PF_GameplayManager.Players[PF_GameplayManager.GetOppositePlayerIndex(TeamSlot)].ExplosionTriggerLayer);
-        PF_GameplayManager.Players[PF_GameplayManager.GetOppositePlayerIndex(PlayerSlot)].Stun(stunDuration);
+        PF_GameplayManager.Players[PF_GameplayManager.GetOppositePlayerIndex(TeamSlot)].Stun(stunDuration);
     }
     void GiveAWildBlock() {
         //color list is blue, green, purple, yellow, red
         PF_Block block = PF_Playfield.GetRandomBlockOfColor(OppositeSide(), colorList, true);
         if (block != null) {
-            block.SetColor(block.blockColor, true);
+            block.SetColor(block.blockColor, true, false);
             block.Anim.Play("BlockSwap");
         }
     }

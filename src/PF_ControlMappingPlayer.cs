@@ -190,9 +190,9 @@ public class PF_ControlMappingPlayer : MonoBehaviour {
 		}
 		else
 		{
-			SetDisplayState (DisplayState.MAP_INPUT);
 			profileName = s;
 			profileSelecter.ConfirmedName = mapper.PlayerName = s;
+			SetDisplayState (DisplayState.MAP_INPUT);
 			parentMenu.AddName(s);
 		}
 	}

@@ -161,7 +161,7 @@ public class PF_ControlMappingUI : MenuBase {
 		}
 		else if(option == (int)Options.CONFIRM)
 		{
-			if (exitTarget != null && !string.IsNullOrEmpty (exitMessage))
+			if (exitTarget != null && !string.IsNullOrEmpty (confirmMessage))
 			{
 				exitTarget.SendMessage (confirmMessage);
 			}

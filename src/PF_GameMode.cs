@@ -95,7 +95,7 @@ public abstract class PF_GameMode : MonoBehaviour {
         {
             // The colour is drawn from pooledRandomBlock, which the park gimmick may replace with
             // its own pool.
-            b.SetColor(((PF_Block)pooledRandomBlock.GetRandomObject().GetComponent<PF_Block>()).blockColor, true);
+            b.SetColor(((PF_Block)pooledRandomBlock.GetRandomObject().GetComponent<PF_Block>()).blockColor, true, false);
         }
         else
         {

@@ -376,8 +376,9 @@ public class PF_GameModeStandard : PF_GameMode {
 		//Finalize our stats, we are done with them this game
 		PF_StatsManager.GenerateFinalStats();
 
-		// The XP result is computed here but not passed on.
+		// The XP earned is saved and shown on the XP screen.
 		int xpEarned = GetXPReward();
+		PF_UnlockManager.AwardXP(xpEarned);
 	}
 	
 	public override void EndGame() {
@@ -444,7 +445,7 @@ public class PF_GameModeStandard : PF_GameMode {
 		GameObject newBlock = Factory.Instantiate(blockPrefab);
 		PF_Block block = newBlock.GetComponent<PF_Block>();
 		if (Random.Range(0f, 1.0f) <= PF_GameplayManager.GetActiveCharacterFromSide(c.GetSide()).WildChance) {
-			block.SetColor(pooledRandomBlock.GetRandomObject().GetComponent<PF_Block>().blockColor, true);
+			block.SetColor(pooledRandomBlock.GetRandomObject().GetComponent<PF_Block>().blockColor, true, false);
 		}
 		else {
 			block.SetColor(pooledRandomBlock.GetRandomObject().GetComponent<PF_Block>().blockColor, false);
@@ -511,7 +512,7 @@ public class PF_GameModeStandard : PF_GameMode {
 				if (PF_GameplayManager.Playfield.LinePosition == startingLinePos + hitsToWin - 1) {
 					int danger = GameManager.Inverted ? 0 : 1;
 					PF_GameplayManager.Teams[danger].EnterDangerZone();
-					PF_UI.EnableWarning(danger);
+					PF_UI.EnableWarning(danger, true);
                 }
                 else {
 					int notDanger = GameManager.Inverted ? 0 : 1;
@@ -528,7 +529,7 @@ public class PF_GameModeStandard : PF_GameMode {
 				if (PF_GameplayManager.Playfield.LinePosition == startingLinePos - hitsToWin + 1) {
 					int danger = GameManager.Inverted ? 1 : 0;
 					PF_GameplayManager.Teams[danger].EnterDangerZone();
-					PF_UI.EnableWarning(danger);
+					PF_UI.EnableWarning(danger, true);
 				}
 				else {
 					int notDanger = GameManager.Inverted ? 1 : 0;

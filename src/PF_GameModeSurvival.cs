@@ -398,8 +398,9 @@ public class PF_GameModeSurvival : PF_GameMode
         // Hide the scoredisplay
         StartCoroutine(HideScore());
 
-        // The result is unused here; GetXPReward reads the score stat logged in WrapupGame.
+        // GetXPReward reads the score stat logged in WrapupGame; the XP is saved and shown on the XP screen.
         int xp = GetXPReward();
+        PF_UnlockManager.AwardXP(xp);
     }
 
     private IEnumerator HideScore()

@@ -17,7 +17,7 @@ public class PF_PlayMenu : MenuBase
     /// This is indexed by MenuOptions value. A false entry blocks that option and shows
     /// demoIndicator.
     /// </summary>
-    public bool[] availableInDemo = new bool[] { true, false, false, true, false };
+    public bool[] availableInDemo = new bool[] { true, false, false, true, false, false };
     [Multiline]public string[] modeDescriptions;
     public TextMeshProUGUI descriptionLabel;
     public TextMeshProUGUI numberOfPlayersLabel;

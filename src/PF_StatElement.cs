@@ -37,10 +37,10 @@ public class PF_StatElement : MonoBehaviour {
         }
 
         if (type == typeof(int)) {
-            Setup(text, PF_StatsManager.GetStat<int>(key));
+            Setup(text, PF_StatsManager.GetStat<int>(key, playerSlot));
         }
         else if (type == typeof(float)) {
-            Setup(text, PF_StatsManager.GetStat<float>(key), PF_StatsManager.instance.IsTimeValue(key));
+            Setup(text, PF_StatsManager.GetStat<float>(key, playerSlot), PF_StatsManager.instance.IsTimeValue(key));
         }
     }
 }

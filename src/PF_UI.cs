@@ -100,7 +100,7 @@ public class PF_UI : MonoBehaviour {
 			instance.playerHuds[c.TeamSlot].superMeterFill.fillAmount = c.SuperTimerNorm();
 			// superReady is optional. An empty array skips the ready indicators.
 			if (instance.superReady.Length > 0) {
-				instance.superReady[c.PlayerSlot].SetActive(false);
+				instance.superReady[c.TeamSlot].SetActive(false);
 			}
 		} else {
             // Read before it is overwritten, so the "meter full" sound plays only on the update

@@ -1,0 +1,23 @@
+using UnityEngine;
+
+/// <summary>
+/// The screen shown over a level change; GameManager keeps it through the load. The gameplay level
+/// removes it once its one second of loading is over (PF_GameplayManager.EndLoading). A level with
+/// no gameplay manager has nothing to wait for, so there it removes itself after minimumTime.
+/// </summary>
+public class LoadingScreen : MonoBehaviour
+{
+    // Real seconds shown at least, which also covers the frame before the level changes.
+    public float minimumTime = 0.5f;
+
+    float timer;
+
+    void Update()
+    {
+        timer += Time.unscaledDeltaTime;
+        if (timer >= minimumTime && FindObjectOfType(typeof(PF_GameplayManager)) == null)
+        {
+            Destroy(gameObject);
+        }
+    }
+}

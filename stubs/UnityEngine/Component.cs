@@ -1,0 +1,155 @@
+// Stand-in for the Unity engine (Component, Behaviour, MonoBehaviour): a plain .NET replacement,
+// not Unity's code. MonoBehaviour lifecycle methods are found by name on the most-derived type,
+// private ones included, as Unity does.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+    public class Component : Object
+    {
+        internal GameObject m_GameObject;
+        internal bool m_Awoken;
+        internal bool m_EnableCalled;
+        internal bool m_Queued;
+
+        internal void InitEngineFields(GameObject go)
+        {
+            m_GameObject = go;
+            m_Awoken = false;
+            m_EnableCalled = false;
+            m_Queued = false;
+            m_Destroyed = false;
+            NewId();
+        }
+
+        // Called by the engine when the component's object first becomes active, and on enable,
+        // disable and destroy. MonoBehaviour calls the script's methods of those names.
+        internal virtual void EngineAwake() { }
+        internal virtual void EngineEnable() { }
+        internal virtual void EngineDisable() { }
+        internal virtual void EngineDestroy() { }
+        /// <summary>After Instantiate copied the fields of original into this clone.</summary>
+        internal virtual void AfterClone(Component original) { }
+
+        internal override string GetName() { return m_GameObject != null ? m_GameObject.m_Name : m_Name; }
+        internal override void SetName(string value) { if (m_GameObject != null) m_GameObject.m_Name = value ?? ""; else m_Name = value ?? ""; }
+
+        public GameObject gameObject { get { return m_GameObject; } }
+        public Transform transform { get { return m_GameObject.m_Transform; } }
+        public string tag { get { return m_GameObject.tag; } set { m_GameObject.tag = value; } }
+        public bool CompareTag(string tag) { return m_GameObject.CompareTag(tag); }
+
+        public T GetComponent<T>() { return m_GameObject.GetComponent<T>(); }
+        public Component GetComponent(Type type) { return m_GameObject.GetComponent(type); }
+        public T[] GetComponents<T>() { return m_GameObject.GetComponents<T>(); }
+        public Component[] GetComponents(Type type) { return m_GameObject.GetComponents(type); }
+        public T GetComponentInChildren<T>() { return m_GameObject.GetComponentInChildren<T>(false); }
+        public T GetComponentInChildren<T>(bool includeInactive) { return m_GameObject.GetComponentInChildren<T>(includeInactive); }
+        public Component GetComponentInChildren(Type type) { return m_GameObject.GetComponentInChildren(type, false); }
+        public Component GetComponentInChildren(Type type, bool includeInactive) { return m_GameObject.GetComponentInChildren(type, includeInactive); }
+        public T[] GetComponentsInChildren<T>() { return m_GameObject.GetComponentsInChildren<T>(false); }
+        public T[] GetComponentsInChildren<T>(bool includeInactive) { return m_GameObject.GetComponentsInChildren<T>(includeInactive); }
+        public T GetComponentInParent<T>() { return m_GameObject.GetComponentInParent<T>(false); }
+        public T GetComponentInParent<T>(bool includeInactive) { return m_GameObject.GetComponentInParent<T>(includeInactive); }
+
+        public void SendMessage(string methodName) { m_GameObject.SendMessage(methodName); }
+        public void SendMessage(string methodName, object value) { m_GameObject.SendMessage(methodName, value); }
+        public void SendMessage(string methodName, SendMessageOptions options) { m_GameObject.SendMessage(methodName, options); }
+        public void SendMessage(string methodName, object value, SendMessageOptions options) { m_GameObject.SendMessage(methodName, value, options); }
+        public void BroadcastMessage(string methodName) { m_GameObject.BroadcastMessage(methodName); }
+        public void BroadcastMessage(string methodName, object parameter) { m_GameObject.BroadcastMessage(methodName, parameter); }
+        public void BroadcastMessage(string methodName, SendMessageOptions options) { m_GameObject.BroadcastMessage(methodName, options); }
+        public void BroadcastMessage(string methodName, object parameter, SendMessageOptions options) { m_GameObject.BroadcastMessage(methodName, parameter, options); }
+    }
+
+    public class Behaviour : Component
+    {
+        internal bool m_Enabled = true;
+
+        public bool enabled
+        {
+            get { return m_Enabled; }
+            set
+            {
+                if (m_Enabled == value) return;
+                m_Enabled = value;
+                if (m_GameObject != null) Engine.Refresh(this);
+            }
+        }
+
+        public bool isActiveAndEnabled { get { return m_EnableCalled; } }
+    }
+
+    public class MonoBehaviour : Behaviour
+    {
+        internal bool m_Started;
+
+        internal override void EngineAwake() { Engine.CallNoArg(this, "Awake"); }
+        internal override void EngineEnable() { Engine.CallNoArg(this, "OnEnable"); }
+        internal override void EngineDisable() { Engine.CallNoArg(this, "OnDisable"); }
+        internal override void EngineDestroy() { Engine.CallNoArg(this, "OnDestroy"); }
+
+        // ---- Invoke ----
+        internal class InvokeEntry
+        {
+            public MonoBehaviour owner;
+            public string method;
+            public float at;
+            public float rate = -1f;
+            public int frame;
+            public bool cancelled;
+        }
+
+        public void Invoke(string methodName, float time)
+        {
+            Engine.invokes.Add(new InvokeEntry { owner = this, method = methodName, at = Time.time + time, frame = Time.frameCount });
+        }
+
+        public void InvokeRepeating(string methodName, float time, float repeatRate)
+        {
+            Engine.invokes.Add(new InvokeEntry { owner = this, method = methodName, at = Time.time + time, rate = repeatRate, frame = Time.frameCount });
+        }
+
+        public void CancelInvoke()
+        {
+            foreach (InvokeEntry e in Engine.invokes) if (ReferenceEquals(e.owner, this)) e.cancelled = true;
+            Engine.invokes.RemoveAll(e => e.cancelled);
+        }
+
+        public void CancelInvoke(string methodName)
+        {
+            foreach (InvokeEntry e in Engine.invokes) if (ReferenceEquals(e.owner, this) && e.method == methodName) e.cancelled = true;
+            Engine.invokes.RemoveAll(e => e.cancelled);
+        }
+
+        // ---- coroutines ----
+        public Coroutine StartCoroutine(IEnumerator routine)
+        {
+            if (routine == null) throw new NullReferenceException("routine is null");
+            if (m_Destroyed || !m_GameObject.activeInHierarchy)
+            {
+                Engine.Log("Coroutine couldn't be started because the the game object '" + name + "' is inactive!");
+                return null;
+            }
+            Coroutine c = new Coroutine(this, routine, null);
+            Engine.coroutines.Add(c);
+            c.Step(Coroutine.Phase.Start);
+            return c;
+        }
+
+        public void StopCoroutine(Coroutine routine)
+        {
+            if (routine != null) routine.done = true;
+        }
+
+        public void StopCoroutine(IEnumerator routine)
+        {
+            foreach (Coroutine c in Engine.coroutines)
+                if (ReferenceEquals(c.owner, this) && ReferenceEquals(c.root, routine)) c.done = true;
+        }
+
+        public void StopAllCoroutines() { Engine.StopCoroutinesOf(this); }
+    }
+}
