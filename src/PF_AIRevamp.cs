@@ -1,5 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
+using Muffin.DevTools;
 
 /// <summary>
 /// Computer player. It reads the board (its side's block groups, the locked rows, the waves coming
@@ -342,15 +343,15 @@ public class PF_AIRevamp : MonoBehaviour
         character.MoveCommand(DirectionTo(start, step));
     }
 
-    private static PF_Character.Direction DirectionTo(PF_Cell from, PF_Cell to)
+    private static Direction DirectionTo(PF_Cell from, PF_Cell to)
     {
         if (to.xCoord > from.xCoord) {
-            return PF_Character.Direction.RIGHT;
+            return Direction.RIGHT;
         }
         if (to.xCoord < from.xCoord) {
-            return PF_Character.Direction.LEFT;
+            return Direction.LEFT;
         }
-        return to.yCoord > from.yCoord ? PF_Character.Direction.UP : PF_Character.Direction.DOWN;
+        return to.yCoord > from.yCoord ? Direction.UP : Direction.DOWN;
     }
 
     /// <summary>
@@ -364,11 +365,11 @@ public class PF_AIRevamp : MonoBehaviour
         PF_Cell up = character.CurCell.GetNeighbor(SquareNode.Adjacency.NORTH);
         PF_Cell down = character.CurCell.GetNeighbor(SquareNode.Adjacency.SOUTH);
         if (character.CanWalkOnCell(up) && !IsThreatened(up.yCoord)) {
-            character.MoveCommand(PF_Character.Direction.UP);
+            character.MoveCommand(Direction.UP);
             return true;
         }
         if (character.CanWalkOnCell(down) && !IsThreatened(down.yCoord)) {
-            character.MoveCommand(PF_Character.Direction.DOWN);
+            character.MoveCommand(Direction.DOWN);
             return true;
         }
         return false;

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using DG.Tweening;
 using Rewired;
 using I2.Loc;
+using Muffin.DevTools;
 
 /// <summary>
 /// Base of every fighter: walks a cursor cell to cell on its own half, swaps blocks, attacks with
@@ -57,14 +58,6 @@ public class PF_Character : MonoBehaviour
         HIT,
         VICTORY,
         DEFEAT
-    }
-
-    public enum Direction
-    {
-        UP,
-        DOWN,
-        LEFT,
-        RIGHT
     }
 
     public delegate void CharacterDelegate();

@@ -40,13 +40,9 @@ public static class PF_UnlockManager {
 	}
 
 	/// <summary>
-	/// Saves the XP a match earned and shows the XP screen from the level it started at. Only matches
-	/// a human played earn XP; the attract mode's AI-only matches do not.
+	/// Saves the XP a match earned and shows the XP screen from the level it started at.
 	/// </summary>
 	public static void AwardXP (int xp) {
-		if (PF_GameplayManager.instance.NumHumanPlayers == 0) {
-			return;
-		}
 		int level = GetLevel();
 		int total = GetXP() + xp;
 		PlayerPrefs.SetInt(XP_KEY, total);
@@ -63,17 +59,6 @@ public static class PF_UnlockManager {
 			return null;
 		}
 		return unlocks[level - 1].Key.palettes[unlocks[level - 1].Value];
-	}
-
-	/// <summary>
-	/// Whether the fighter's palette (an index into its palettes) may be picked at the current level.
-	/// </summary>
-	public static bool IsPaletteUnlocked (PF_Character.CharacterType character, int palette) {
-		if (palette < FREE_PALETTES) {
-			return true;
-		}
-		List<KeyValuePair<PF_Character, int>> unlocks = GetUnlockOrder();
-		return unlocks.FindIndex(u => u.Key.GetCharacterType() == character && u.Value == palette) < GetLevel();
 	}
 
 	/// <summary>

@@ -91,7 +91,9 @@ namespace UnityEngine
             Time.Advance(seconds);
             Input.BeginFrame();
 
-            List<MonoBehaviour> scripts = LiveScripts();
+            // Only behaviours enabled when the frame begins are updated in it; one switched on by
+            // another's Update gets its first Update next frame, so it can't read the same press.
+            List<MonoBehaviour> scripts = LiveScripts().FindAll(b => b.m_EnableCalled);
             foreach (MonoBehaviour b in scripts)
                 if (b.m_EnableCalled && !b.m_Started && !b.m_Destroyed)
                 {

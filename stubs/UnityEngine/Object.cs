@@ -97,7 +97,6 @@ namespace UnityEngine
             Engine.pendingDestroys.Add(new Engine.PendingDestroy { obj = obj, at = Time.time + t });
         }
         public static void DestroyImmediate(Object obj) { Engine.DestroyNow(obj); }
-        public static void DestroyImmediate(Object obj, bool allowDestroyingAssets) { Engine.DestroyNow(obj); }
 
         public static void DontDestroyOnLoad(Object target)
         {
@@ -115,10 +114,6 @@ namespace UnityEngine
         public static T FindObjectOfType<T>() where T : Object
         {
             return (T)FindObjectOfType(typeof(T));
-        }
-        public static Object[] FindObjectsOfType(Type type)
-        {
-            return new List<Object>(Engine.FindAll(type, false)).ToArray();
         }
         public static T[] FindObjectsOfType<T>() where T : Object
         {

@@ -130,7 +130,8 @@ namespace UnityEngine
                     if (c is Collider && Live((Collider)c)) live.Add((Collider)c);
             }
             List<Bounds> boxes = new List<Bounds>(live.Count);
-            foreach (Collider c in live) boxes.Add(c.bounds);
+            List<Rigidbody> bodies = new List<Rigidbody>(live.Count);
+            foreach (Collider c in live) { boxes.Add(c.bounds); bodies.Add(c.attachedRigidbody); }
 
             HashSet<(Collider, Collider)> now = new HashSet<(Collider, Collider)>();
             for (int i = 0; i < live.Count; i++)
@@ -138,9 +139,11 @@ namespace UnityEngine
                 {
                     Collider a = live[i], b = live[j];
                     if (ReferenceEquals(a.m_GameObject, b.m_GameObject)) continue;
+                    // Colliders of one rigidbody never touch each other.
+                    if (bodies[i] != null && ReferenceEquals(bodies[i], bodies[j])) continue;
                     int la = a.m_GameObject.m_Layer, lb = b.m_GameObject.m_Layer;
                     if (ignoredLayers.Contains((la, lb)) || ignoredLayers.Contains((lb, la))) continue;
-                    if (!a.isTrigger && !b.isTrigger && !HasBody(a) && !HasBody(b)) continue;
+                    if (!a.isTrigger && !b.isTrigger && !Moves(bodies[i]) && !Moves(bodies[j])) continue;
                     if (Overlap(boxes[i], boxes[j])) now.Add((a, b));
                 }
 
@@ -164,11 +167,7 @@ namespace UnityEngine
             }
         }
 
-        static bool HasBody(Collider c)
-        {
-            Rigidbody r = c.attachedRigidbody;
-            return r != null && !r.isKinematic;
-        }
+        static bool Moves(Rigidbody r) { return r != null && !r.isKinematic; }
 
         static void Send(Collider a, Collider b, string message, bool trigger)
         {
