@@ -543,6 +543,7 @@ namespace UnityEngine
             if (del != null) return CopyDelegate(del, map);
             if (v is Type || v is MemberInfo) return v;
             Array arr = v as Array;
+            if (arr != null && arr.Rank > 1) return arr.Clone();
             if (arr != null)
             {
                 Array na = Array.CreateInstance(t.GetElementType(), arr.Length);
