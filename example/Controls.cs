@@ -5,7 +5,7 @@ using Rewired;
 /// <summary>
 /// What the project settings and the Rewired editor hold: the layer names the game's colliders use,
 /// which layers never touch, and the default control maps. Player 0 plays on the keyboard; the second
-/// human gets a joystick ("the pad") whose buttons the typed commands press.
+/// human (player 1) gets a joystick ("the pad") whose buttons the typed commands press.
 /// </summary>
 public static class Controls
 {
@@ -22,7 +22,7 @@ public static class Controls
 		{ "Up", 10 }, { "Down", 11 }, { "Left", 12 }, { "Right", 13 }
 	};
 
-	/// <summary>The second human's joystick, once Register has connected it.</summary>
+	/// <summary>The second human's joystick (player 1's), once Register has connected it.</summary>
 	public static Joystick Pad { get; private set; }
 
 	// Menus and play read the same action names; PF_InputManager turns the "Menu" and "Default"
@@ -43,7 +43,7 @@ public static class Controls
 
 	/// <summary>
 	/// The default maps: player 0's keyboard, and a joystick map that every player's joystick
-	/// gets. Connects the pad and hands it to player 1.
+	/// gets. Connects the pads.
 	/// </summary>
 	public static void Register()
 	{
@@ -72,10 +72,12 @@ public static class Controls
 			InputConfiguration.SetDefaultJoystickMap(c, "Vertical", PadButtons["Up"], PadButtons["Down"]);
 		}
 
-		// Rewired gives a new joystick to the first player without one (player 0); the second
-		// human is player 1.
-		Pad = InputConfiguration.ConnectJoystick("Pad");
-		ReInput.players.GetPlayer(1).controllers.AddController(Pad, true);
+		// Rewired hands each new joystick to the first player without one, and the game hands
+		// them out again that way whenever the main menu opens (after the tutorial has taken every
+		// controller away, too). So player 0 gets a first pad, which nobody presses, and the
+		// second human's pad always lands with player 1.
+		InputConfiguration.ConnectJoystick("Pad 1");
+		Pad = InputConfiguration.ConnectJoystick("Pad 2");
 	}
 
 	static void Key(string category, string action, KeyCode positive, KeyCode negative = KeyCode.None)

@@ -41,11 +41,11 @@ public static class TextView
 			foreach (MenuBase menu in go.GetComponents<MenuBase>())
 			{
 				if (!menu.isActiveAndEnabled) continue;
-				sb.Append("[").Append(menu.GetType().Name).Append("] ");
+				sb.Append("[").Append(menu.GetType().Name).Append("]");
 				SquareNode node = SelectedNode(menu);
 				if (node != null)
 				{
-					sb.Append("selected: ").Append(Label(node)).Append('\n');
+					sb.Append(" selected: ").Append(Label(node)).Append('\n');
 					continue;
 				}
 				GameObject[] options = menu.optionObjects;
@@ -61,7 +61,7 @@ public static class TextView
 					string label = options[i] == null ? "-" : Label(options[i]);
 					labels.Add(i == menu.curSelection ? "[" + label + "]" : label);
 				}
-				sb.Append(string.Join(" | ", labels)).Append('\n');
+				sb.Append(' ').Append(string.Join(" | ", labels)).Append('\n');
 			}
 			foreach (PF_GameSetupPlayer player in go.GetComponents<PF_GameSetupPlayer>())
 			{

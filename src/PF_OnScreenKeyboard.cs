@@ -75,11 +75,11 @@ public class PF_OnScreenKeyboard : MenuBase
     public void Show(string status, int limit = 32)
     {
         characterLimit = limit;
-        UpdateCharacterLimitText();
         characterIndex = 0;
         inputIndex = 0;
         letterSelected = false;
         displayText.text = string.Empty;
+        UpdateCharacterLimitText();
         if(statusText != null)
         {
             statusText.text = status;

@@ -5,23 +5,7 @@ using System.Collections.Generic;
 
 namespace UnityEngine.Events
 {
-    public delegate void UnityAction();
     public delegate void UnityAction<T0>(T0 arg0);
-
-    [Serializable]
-    public class UnityEvent
-    {
-        List<UnityAction> listeners = new List<UnityAction>();
-
-        public void AddListener(UnityAction call) { listeners.Add(call); }
-        public void RemoveListener(UnityAction call) { listeners.Remove(call); }
-        public void RemoveAllListeners() { listeners.Clear(); }
-
-        public void Invoke()
-        {
-            foreach (UnityAction a in listeners.ToArray()) a();
-        }
-    }
 
     [Serializable]
     public class UnityEvent<T0>
@@ -29,8 +13,6 @@ namespace UnityEngine.Events
         List<UnityAction<T0>> listeners = new List<UnityAction<T0>>();
 
         public void AddListener(UnityAction<T0> call) { listeners.Add(call); }
-        public void RemoveListener(UnityAction<T0> call) { listeners.Remove(call); }
-        public void RemoveAllListeners() { listeners.Clear(); }
 
         public void Invoke(T0 arg0)
         {

@@ -18,9 +18,7 @@ namespace UnityEngine
 
 
         public static Vector2 operator +(Vector2 a, Vector2 b) { return new Vector2(a.x + b.x, a.y + b.y); }
-        public static Vector2 operator -(Vector2 a, Vector2 b) { return new Vector2(a.x - b.x, a.y - b.y); }
         public static Vector2 operator *(Vector2 a, float d) { return new Vector2(a.x * d, a.y * d); }
-        public static implicit operator Vector3(Vector2 v) { return new Vector3(v.x, v.y, 0f); }
         public static implicit operator Vector2(Vector3 v) { return new Vector2(v.x, v.y); }
 
         public bool Equals(Vector2 other) { return x.Equals(other.x) && y.Equals(other.y); }
@@ -45,18 +43,7 @@ namespace UnityEngine
         public static Vector3 right { get { return new Vector3(1f, 0f, 0f); } }
         public static Vector3 forward { get { return new Vector3(0f, 0f, 1f); } }
 
-        public float magnitude { get { return (float)Math.Sqrt(x * x + y * y + z * z); } }
-        public float sqrMagnitude { get { return x * x + y * y + z * z; } }
-        public Vector3 normalized
-        {
-            get { float m = magnitude; return m > 1e-5f ? this / m : zero; }
-        }
 
-
-        public static Vector3 Cross(Vector3 a, Vector3 b)
-        {
-            return new Vector3(a.y * b.z - a.z * b.y, a.z * b.x - a.x * b.z, a.x * b.y - a.y * b.x);
-        }
         public static Vector3 Lerp(Vector3 a, Vector3 b, float t)
         {
             t = Mathf.Clamp01(t);
@@ -69,7 +56,11 @@ namespace UnityEngine
         public static Vector3 operator *(Vector3 a, float d) { return new Vector3(a.x * d, a.y * d, a.z * d); }
         public static Vector3 operator *(float d, Vector3 a) { return new Vector3(a.x * d, a.y * d, a.z * d); }
         public static Vector3 operator /(Vector3 a, float d) { return new Vector3(a.x / d, a.y / d, a.z / d); }
-        public static bool operator ==(Vector3 a, Vector3 b) { return (a - b).sqrMagnitude < 9.99999944E-11f; }
+        public static bool operator ==(Vector3 a, Vector3 b)
+        {
+            float dx = a.x - b.x, dy = a.y - b.y, dz = a.z - b.z;
+            return dx * dx + dy * dy + dz * dz < 9.99999944E-11f;
+        }
         public static bool operator !=(Vector3 a, Vector3 b) { return !(a == b); }
 
         public bool Equals(Vector3 other) { return x.Equals(other.x) && y.Equals(other.y) && z.Equals(other.z); }
@@ -100,9 +91,9 @@ namespace UnityEngine
         }
 
 
-        public static Quaternion AngleAxis(float angle, Vector3 axis)
+        /// <summary>A turn of angle degrees about a unit axis.</summary>
+        static Quaternion AngleAxis(float angle, Vector3 n)
         {
-            Vector3 n = axis.normalized;
             double half = angle * Mathf.Deg2Rad * 0.5;
             float s = (float)Math.Sin(half);
             return new Quaternion(n.x * s, n.y * s, n.z * s, (float)Math.Cos(half));
@@ -115,40 +106,6 @@ namespace UnityEngine
         }
 
         public static Quaternion Euler(Vector3 euler) { return Euler(euler.x, euler.y, euler.z); }
-
-        /// <summary>Euler angles in degrees, each in 0..360, such that Euler(eulerAngles) gives this rotation.</summary>
-        public Vector3 eulerAngles
-        {
-            get
-            {
-                // inverse of q = qy * qx * qz
-                float sinX = 2f * (w * x - y * z);
-                float ex, ey, ez;
-                if (Math.Abs(sinX) >= 0.99999f)
-                {
-                    // looking straight up or down: put the whole turn into y
-                    ex = (float)Math.CopySign(Math.PI / 2, sinX);
-                    ey = (float)Math.Atan2(2f * (w * y - x * z), 1f - 2f * (y * y + z * z));
-                    ez = 0f;
-                }
-                else
-                {
-                    ex = (float)Math.Asin(sinX);
-                    ey = (float)Math.Atan2(2f * (x * z + w * y), 1f - 2f * (x * x + y * y));
-                    ez = (float)Math.Atan2(2f * (x * y + w * z), 1f - 2f * (x * x + z * z));
-                }
-                return new Vector3(Wrap(ex * Mathf.Rad2Deg), Wrap(ey * Mathf.Rad2Deg), Wrap(ez * Mathf.Rad2Deg));
-            }
-            set { this = Euler(value); }
-        }
-
-        static float Wrap(float a)
-        {
-            a = a % 360f;
-            if (a < 0f) a += 360f;
-            if (a >= 359.9999f) a = 0f;
-            return a;
-        }
 
         public bool Equals(Quaternion other) { return x.Equals(other.x) && y.Equals(other.y) && z.Equals(other.z) && w.Equals(other.w); }
         public override bool Equals(object other) { return other is Quaternion && Equals((Quaternion)other); }

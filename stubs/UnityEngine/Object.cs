@@ -352,10 +352,18 @@ namespace UnityEngine
             foreach (GameObject g in tree)
                 foreach (Component c in g.m_Components.ToArray())
                     if (c.m_EnableCalled) { c.m_EnableCalled = false; c.EngineDisable(); }
+            // Every OnDestroy runs while all the components are still reachable, as in Unity.
+            foreach (GameObject g in tree)
+                foreach (Component c in g.m_Components.ToArray())
+                    if (!c.m_Destroyed && c.m_Awoken) c.EngineDestroy();
             foreach (GameObject g in tree)
             {
                 foreach (Component c in g.m_Components.ToArray())
-                    if (!c.m_Destroyed) DestroyComponent(c);
+                    if (!c.m_Destroyed)
+                    {
+                        c.m_Destroyed = true;
+                        if (c is MonoBehaviour) { StopCoroutinesOf((MonoBehaviour)c); }
+                    }
                 g.m_Destroyed = true;
                 allObjects.Remove(g);
             }

@@ -97,12 +97,6 @@ namespace UnityEngine
             set { SetTextureOffset("_MainTex", value); }
         }
 
-        public Vector2 mainTextureScale
-        {
-            get { return GetTextureScale("_MainTex"); }
-            set { SetTextureScale("_MainTex", value); }
-        }
-
         public Color GetColor(string name) { Color c; return colors.TryGetValue(name, out c) ? c : Color.clear; }
         public void SetColor(string name, Color value) { colors[name] = value; }
         public float GetFloat(string name) { float f; return floats.TryGetValue(name, out f) ? f : 0f; }
@@ -111,25 +105,13 @@ namespace UnityEngine
         public void SetTexture(string name, Texture value) { textures[name] = value; }
         public Vector2 GetTextureOffset(string name) { Vector2 v; return offsets.TryGetValue(name, out v) ? v : Vector2.zero; }
         public void SetTextureOffset(string name, Vector2 value) { offsets[name] = value; }
-        public Vector2 GetTextureScale(string name) { Vector2 v; return scales.TryGetValue(name, out v) ? v : Vector2.one; }
         public void SetTextureScale(string name, Vector2 value) { scales[name] = value; }
     }
 
     /// <summary>Part of a texture shown as a 2D image; its size in pixels is rect.</summary>
     public class Sprite : Object
     {
-        public Texture2D texture;
         public Rect rect;
-        public Vector2 pivot;
-
-        public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot)
-        {
-            Sprite s = new Sprite();
-            s.texture = texture;
-            s.rect = rect;
-            s.pivot = pivot;
-            return s;
-        }
     }
 
     public class Renderer : Component

@@ -14,7 +14,7 @@ namespace UnityEngine.UI
         protected Material m_Material;
 
         /// <summary>The material shared by graphics that were given none.</summary>
-        public virtual Material defaultMaterial
+        static Material DefaultMaterial
         {
             get
             {
@@ -29,7 +29,7 @@ namespace UnityEngine.UI
 
         public virtual Material material
         {
-            get { return m_Material != null ? m_Material : defaultMaterial; }
+            get { return m_Material != null ? m_Material : DefaultMaterial; }
             set { m_Material = value; }
         }
 
@@ -74,31 +74,23 @@ namespace UnityEngine.UI
 
     public class Selectable : UIBehaviour { }
 
-    public class Button : Selectable
-    {
-        [System.Serializable]
-        public class ButtonClickedEvent : UnityEvent { }
-
-        public ButtonClickedEvent onClick = new ButtonClickedEvent();
-    }
+    public class Button : Selectable { }
 
     public class Slider : Selectable
     {
         [System.Serializable]
         public class SliderEvent : UnityEvent<float> { }
 
-        public float minValue;
-        public float maxValue = 1f;
         public SliderEvent onValueChanged = new SliderEvent();
         float m_Value;
 
-        /// <summary>Kept between minValue and maxValue; a change fires onValueChanged.</summary>
+        /// <summary>Kept in the slider's range of 0..1; a change fires onValueChanged.</summary>
         public float value
         {
             get { return m_Value; }
             set
             {
-                float v = Mathf.Clamp(value, minValue, maxValue);
+                float v = Mathf.Clamp01(value);
                 if (v == m_Value) return;
                 m_Value = v;
                 onValueChanged.Invoke(v);
