@@ -278,10 +278,12 @@ public class PF_Character : MonoBehaviour
 
     protected virtual void Update()
     {
-        if (parryTimer > 0) {
-            parryTimer -= Time.deltaTime;
-            if (parryTimer <= 0) {
+        // The window is timed from whenever parryFrame was raised, by this class or a subclass.
+        if (parryFrame) {
+            parryTimer += Time.deltaTime;
+            if (parryTimer >= parryWindow) {
                 parryFrame = false;
+                parryTimer = 0;
             }
         }
 
@@ -1018,7 +1020,7 @@ public class PF_Character : MonoBehaviour
     private void OpenParryWindow()
     {
         parryFrame = true;
-        parryTimer = parryWindow;
+        parryTimer = 0;
     }
 
     /// <summary>
@@ -1294,7 +1296,7 @@ public class PF_Character : MonoBehaviour
     private void PlayState(string stateName)
     {
         if (animator != null) {
-            animator.Play(stateName);
+            animator.Play(stateName, 0, 0f);
         }
     }
 

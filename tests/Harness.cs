@@ -10,11 +10,21 @@ using Xunit;
 /// <summary>Starts and drives the game the way the start program does.</summary>
 public static class Play
 {
-	/// <summary>A fresh start at PF_MainMenu, with PlayerPrefs in a new temporary file.</summary>
-	public static void Start()
+	/// <summary>
+	/// A fresh start at PF_MainMenu, as a new run of the game would make it, with PlayerPrefs and
+	/// saved profiles in a folder of their own unless prefs names a file to start from again.
+	/// </summary>
+	public static string Start(string prefs = null)
 	{
+		Screen.SetResolution(1920, 1080, true);
+		AudioManager.SetSFXVolume(1f);
+		AudioManager.SetMusicVolume(0.5f);
+		PF_GameSetupUI.ProfileNames.Clear();
+		prefs = prefs ?? Path.Combine(Path.GetTempPath(), "pf-tests-" + Guid.NewGuid().ToString("N"), "prefs.txt");
+		Directory.CreateDirectory(Path.GetDirectoryName(prefs));
 		Program.Reset();
-		Program.Setup(Path.Combine(Path.GetTempPath(), "pf-tests-" + Guid.NewGuid().ToString("N") + ".txt"));
+		Program.Setup(prefs);
+		return prefs;
 	}
 
 	/// <summary>Runs typed commands as the start reads them; returns what they printed.</summary>

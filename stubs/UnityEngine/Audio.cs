@@ -25,14 +25,8 @@ namespace UnityEngine
 
     public class AudioListener : Behaviour
     {
-        static bool s_Pause;
-
         /// <summary>While set, every source that does not ignore the listener pause holds its play head.</summary>
-        public static bool pause
-        {
-            get { return s_Pause; }
-            set { s_Pause = value; }
-        }
+        public static bool pause { get; set; }
     }
 
     public class AudioSource : Behaviour

@@ -4,7 +4,7 @@ using System;
 
 namespace UnityEngine
 {
-    public struct Vector2 : IEquatable<Vector2>
+    public struct Vector2
     {
         public float x;
         public float y;
@@ -14,20 +14,14 @@ namespace UnityEngine
         public static Vector2 zero { get { return new Vector2(0f, 0f); } }
         public static Vector2 one { get { return new Vector2(1f, 1f); } }
 
-
-
-
         public static Vector2 operator +(Vector2 a, Vector2 b) { return new Vector2(a.x + b.x, a.y + b.y); }
         public static Vector2 operator *(Vector2 a, float d) { return new Vector2(a.x * d, a.y * d); }
         public static implicit operator Vector2(Vector3 v) { return new Vector2(v.x, v.y); }
 
-        public bool Equals(Vector2 other) { return x.Equals(other.x) && y.Equals(other.y); }
-        public override bool Equals(object other) { return other is Vector2 && Equals((Vector2)other); }
-        public override int GetHashCode() { return x.GetHashCode() ^ (y.GetHashCode() << 2); }
         public override string ToString() { return string.Format("({0:F1}, {1:F1})", x, y); }
     }
 
-    public struct Vector3 : IEquatable<Vector3>
+    public struct Vector3
     {
         public float x;
         public float y;
@@ -43,7 +37,6 @@ namespace UnityEngine
         public static Vector3 right { get { return new Vector3(1f, 0f, 0f); } }
         public static Vector3 forward { get { return new Vector3(0f, 0f, 1f); } }
 
-
         public static Vector3 Lerp(Vector3 a, Vector3 b, float t)
         {
             t = Mathf.Clamp01(t);
@@ -52,25 +45,13 @@ namespace UnityEngine
 
         public static Vector3 operator +(Vector3 a, Vector3 b) { return new Vector3(a.x + b.x, a.y + b.y, a.z + b.z); }
         public static Vector3 operator -(Vector3 a, Vector3 b) { return new Vector3(a.x - b.x, a.y - b.y, a.z - b.z); }
-        public static Vector3 operator -(Vector3 a) { return new Vector3(-a.x, -a.y, -a.z); }
         public static Vector3 operator *(Vector3 a, float d) { return new Vector3(a.x * d, a.y * d, a.z * d); }
-        public static Vector3 operator *(float d, Vector3 a) { return new Vector3(a.x * d, a.y * d, a.z * d); }
-        public static Vector3 operator /(Vector3 a, float d) { return new Vector3(a.x / d, a.y / d, a.z / d); }
-        public static bool operator ==(Vector3 a, Vector3 b)
-        {
-            float dx = a.x - b.x, dy = a.y - b.y, dz = a.z - b.z;
-            return dx * dx + dy * dy + dz * dz < 9.99999944E-11f;
-        }
-        public static bool operator !=(Vector3 a, Vector3 b) { return !(a == b); }
 
-        public bool Equals(Vector3 other) { return x.Equals(other.x) && y.Equals(other.y) && z.Equals(other.z); }
-        public override bool Equals(object other) { return other is Vector3 && Equals((Vector3)other); }
-        public override int GetHashCode() { return x.GetHashCode() ^ (y.GetHashCode() << 2) ^ (z.GetHashCode() >> 2); }
         public override string ToString() { return string.Format("({0:F1}, {1:F1}, {2:F1})", x, y, z); }
     }
 
     /// <summary>Unit quaternion rotation; Euler angles in degrees applied Z, then X, then Y like Unity.</summary>
-    public struct Quaternion : IEquatable<Quaternion>
+    public struct Quaternion
     {
         public float x;
         public float y;
@@ -90,7 +71,6 @@ namespace UnityEngine
                 a.w * b.w - a.x * b.x - a.y * b.y - a.z * b.z);
         }
 
-
         /// <summary>A turn of angle degrees about a unit axis.</summary>
         static Quaternion AngleAxis(float angle, Vector3 n)
         {
@@ -105,15 +85,10 @@ namespace UnityEngine
             return Mul(Mul(AngleAxis(y, Vector3.up), AngleAxis(x, Vector3.right)), AngleAxis(z, Vector3.forward));
         }
 
-        public static Quaternion Euler(Vector3 euler) { return Euler(euler.x, euler.y, euler.z); }
-
-        public bool Equals(Quaternion other) { return x.Equals(other.x) && y.Equals(other.y) && z.Equals(other.z) && w.Equals(other.w); }
-        public override bool Equals(object other) { return other is Quaternion && Equals((Quaternion)other); }
-        public override int GetHashCode() { return x.GetHashCode() ^ (y.GetHashCode() << 2) ^ (z.GetHashCode() >> 2) ^ (w.GetHashCode() >> 1); }
         public override string ToString() { return string.Format("({0:F1}, {1:F1}, {2:F1}, {3:F1})", x, y, z, w); }
     }
 
-    public struct Color : IEquatable<Color>
+    public struct Color
     {
         public float r;
         public float g;
@@ -140,10 +115,6 @@ namespace UnityEngine
             return new Color(a.r + (b.r - a.r) * t, a.g + (b.g - a.g) * t, a.b + (b.b - a.b) * t, a.a + (b.a - a.a) * t);
         }
 
-
-        public bool Equals(Color other) { return r.Equals(other.r) && g.Equals(other.g) && b.Equals(other.b) && a.Equals(other.a); }
-        public override bool Equals(object other) { return other is Color && Equals((Color)other); }
-        public override int GetHashCode() { return r.GetHashCode() ^ (g.GetHashCode() << 2) ^ (b.GetHashCode() >> 2) ^ (a.GetHashCode() >> 1); }
         public override string ToString() { return string.Format("RGBA({0:F3}, {1:F3}, {2:F3}, {3:F3})", r, g, b, a); }
     }
 
@@ -180,7 +151,6 @@ namespace UnityEngine
     public static class Mathf
     {
         public const float Deg2Rad = (float)(Math.PI / 180.0);
-        public const float Rad2Deg = (float)(180.0 / Math.PI);
         public const float Epsilon = float.Epsilon;
 
         public static float Abs(float f) { return Math.Abs(f); }

@@ -7,7 +7,7 @@ using System.Collections.Generic;
 namespace UnityEngine
 {
     [Flags]
-    public enum DepthTextureMode { None = 0, Depth = 1, DepthNormals = 2, MotionVectors = 4 }
+    public enum DepthTextureMode { None = 0, Depth = 1, DepthNormals = 2 }
 
     public class Camera : Behaviour
     {
@@ -57,7 +57,7 @@ namespace UnityEngine
     }
 
     /// <summary>
-    /// A material: colour, floats, textures and texture offsets and scales by property name.
+    /// A material: colours, floats, textures, texture offsets and scales by shader property name.
     /// </summary>
     public class Material : Object
     {
@@ -196,7 +196,6 @@ namespace UnityEngine
 
     public static class Gizmos
     {
-        public static Color color = Color.white;
         public static void DrawWireCube(Vector3 center, Vector3 size) { }
     }
 }
