@@ -1,4 +1,3 @@
-using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -95,7 +94,8 @@ public class ModeTests
 		Play.Start();
 		HandOver("Targets", PF_Character.CharacterType.PSYCHIC);
 		UntilState(PF_GameplayManager.GameState.PLAYING, 6f);
-		for (int i = 0; i < 30 && Score() == 0; i++)
+		// Targets come in a random order: points within the first five sets.
+		for (int i = 0; i < 60 && Score() == 0; i++)
 		{
 			PF_TargetWave target = Object.FindObjectsOfType<PF_TargetWave>().FirstOrDefault(t => t.gameObject.activeInHierarchy && t.type == PF_TargetWave.TargetType.POINTS);
 			if (target == null)
