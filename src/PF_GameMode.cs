@@ -99,7 +99,7 @@ public abstract class PF_GameMode : MonoBehaviour {
         }
         else
         {
-            b.SetColor(((PF_Block)pooledRandomBlock.GetRandomObject().GetComponent<PF_Block>()).blockColor);
+            b.SetColor(((PF_Block)pooledRandomBlock.GetRandomObject().GetComponent<PF_Block>()).blockColor, false, false);
         }
 
         b.SetCellImmediate(c);

@@ -448,7 +448,7 @@ public class PF_GameModeStandard : PF_GameMode {
 			block.SetColor(pooledRandomBlock.GetRandomObject().GetComponent<PF_Block>().blockColor, true, false);
 		}
 		else {
-			block.SetColor(pooledRandomBlock.GetRandomObject().GetComponent<PF_Block>().blockColor, false);
+			block.SetColor(pooledRandomBlock.GetRandomObject().GetComponent<PF_Block>().blockColor, false, false);
 		}
 		block.SetCellImmediate(c);
 		return block;

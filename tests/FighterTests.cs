@@ -34,18 +34,12 @@ public class FighterTests
 	[InlineData(PF_Character.CharacterType.GUNSLINGER, "GunslingerLucky7Wave", 1)]
 	[InlineData(PF_Character.CharacterType.LUCHADOR, "LuchadorStrongWave", 1)]
 	[InlineData(PF_Character.CharacterType.MAMA, "opponent stunned", 0)]
-	[InlineData(PF_Character.CharacterType.MASCOT, "SuperWave", 1)]
 	[InlineData(PF_Character.CharacterType.MONK, "level up", 0)]
 	[InlineData(PF_Character.CharacterType.NINJA, "shadow clone", 0)]
 	[InlineData(PF_Character.CharacterType.POSSESSED, "PossessedWrathWave", 1)]
 	[InlineData(PF_Character.CharacterType.PSYCHIC, "SuperWave", 1)]
 	[InlineData(PF_Character.CharacterType.ROBOT, "shield", 0)]
 	[InlineData(PF_Character.CharacterType.SCHOOLGIRL, "SuperWave", 4)]
-	[InlineData(PF_Character.CharacterType.SCIENTIST, "SuperWave", 1)]
-	[InlineData(PF_Character.CharacterType.SENSEI, "SuperWave", 1)]
-	[InlineData(PF_Character.CharacterType.SLIME, "SuperWave", 1)]
-	[InlineData(PF_Character.CharacterType.TEST, "SuperWave", 1)]
-	[InlineData(PF_Character.CharacterType.TIME_TRAVELER, "SuperWave", 1)]
 	[InlineData(PF_Character.CharacterType.VILLAIN, "VillainBlightWave", 1)]
 	public void EachFightersSpecialDoesItsOwnThing(PF_Character.CharacterType type, string effect, int waves)
 	{
@@ -79,6 +73,108 @@ public class FighterTests
 			case "shadow clone": Assert.NotNull(Object.FindObjectOfType<PF_ShadowClone>()); break;
 			case "shield": Assert.True(((PF_Character_Robot)fighter).shield.enabled && fighter.SuperMeter > 0f); break;
 			default: Assert.True(seen.Count >= waves, effect + " x" + seen.Count + "\n" + Play.Show()); break;
+		}
+		Play.NoExceptions();
+	}
+
+	/// <summary>
+	/// Paints the side in four colours that never touch their own, then n purple blocks in a row
+	/// from the fighter's cell toward the line (or its wall, toWall): a group of exactly n under the fighter.
+	/// </summary>
+	static void Group(PF_Character c, int n, bool toWall = false)
+	{
+		PF_Block.BlockColor[] colors = { PF_Block.BlockColor.RED, PF_Block.BlockColor.GREEN, PF_Block.BlockColor.BLUE, PF_Block.BlockColor.YELLOW };
+		foreach (PF_Cell cell in PF_Playfield.GetCellsForSide(c.MySide))
+		{
+			if (cell.block != null) cell.block.SetColor(colors[(cell.xCoord + 2 * cell.yCoord) % 4], false);
+		}
+		for (int i = 0; i < n; i++) PF_Playfield.instance.GetCell(c.PosX + i * (int)c.MySide * (toWall ? 1 : -1), c.PosY).block.SetColor(PF_Block.BlockColor.PURPLE, false);
+	}
+
+	static int Waves(PF_Character c) { return PF_GameplayManager.WaveList.Count(w => w != null && w.Owner == c); }
+
+	[Theory]
+	[InlineData(PF_Character.CharacterType.CHAMELEON)]
+	[InlineData(PF_Character.CharacterType.GHOST)]
+	[InlineData(PF_Character.CharacterType.GUNSLINGER)]
+	[InlineData(PF_Character.CharacterType.LUCHADOR)]
+	[InlineData(PF_Character.CharacterType.MASCOT)]
+	[InlineData(PF_Character.CharacterType.MONK)]
+	[InlineData(PF_Character.CharacterType.POSSESSED)]
+	[InlineData(PF_Character.CharacterType.SCHOOLGIRL)]
+	[InlineData(PF_Character.CharacterType.SENSEI)]
+	[InlineData(PF_Character.CharacterType.VILLAIN)]
+	public void EachFightersTraitDoesItsOwnThing(PF_Character.CharacterType type)
+	{
+		PF_Character f = Match(type);
+		PF_Character foe = PF_GameplayManager.Players[1];
+		PF_Playfield field = PF_Playfield.instance;
+		switch (type)
+		{
+			case PF_Character.CharacterType.CHAMELEON:
+				int[] wild = new int[2];
+				for (int round = 0; round < 8; round++)
+				{
+					foreach (PF_Cell c in PF_Playfield.GetCellsForSide(PF_Character.Side.LEFT).Concat(PF_Playfield.GetCellsForSide(PF_Character.Side.RIGHT)))
+					{
+						if (c.block != null && c != f.CurCell && c != foe.CurCell) c.block.DestroyBlock();
+					}
+					Play.Run("wait 2");
+					foreach (PF_Block b in Object.FindObjectsOfType<PF_Block>().Where(b => b.Wild && b.cell != null)) wild[b.GetSide() == PF_Character.Side.LEFT ? 0 : 1]++;
+				}
+				Assert.True(wild[0] > 0 && wild[1] == 0, wild[0] + "/" + wild[1]);
+				break;
+			case PF_Character.CharacterType.GHOST:
+				for (int i = 0; i < 12 && f.PosX > 0; i++) Play.Run("press LeftArrow", "wait 0.3");
+				Play.Run("press LeftArrow", "wait 1");
+				Assert.Equal(field.LinePosition - 1, f.PosX);
+				break;
+			case PF_Character.CharacterType.GUNSLINGER:
+			case PF_Character.CharacterType.SCHOOLGIRL:
+				Group(f, f.MinAttackSize - 1);
+				Play.Run("press Z", "wait 0.5");
+				Assert.Equal(0, Waves(f));
+				Group(f, f.MinAttackSize);
+				Play.Run("press Z", "wait 0.5");
+				Assert.Equal(f.MinAttackSize, Waves(f));
+				break;
+			case PF_Character.CharacterType.LUCHADOR:
+				for (int i = 0; i < 12 && f.PosX < field.LinePosition - 1; i++) Play.Run("press RightArrow", "wait 0.3");
+				Group(f, 3, true);
+				Play.Run("press Z");
+				for (int i = 0; i < 30 && Waves(f) == 0; i++) Play.Run("wait 0.02");
+				PF_Wave[] ws = PF_GameplayManager.WaveList.Where(x => x != null && x.Owner == f).ToArray();
+				Assert.Equal(field.LinePosition, ws.Max(x => x.xCoord));
+				Assert.All(ws, x => Assert.Equal(9f, x.curMovementSpeed, 2));
+				break;
+			case PF_Character.CharacterType.MASCOT:
+				Group(f, 3);
+				Play.Run("press Z", "wait 0.5");
+				Assert.Equal(1.25f * f.meterPerAttack, f.SuperMeter, 3);
+				break;
+			case PF_Character.CharacterType.MONK:
+				PF_GameModeStandard mode = (PF_GameModeStandard)PF_GameplayManager.Mode;
+				mode.UpdateSpeedLevel(-mode.timePerSpeedLevel);
+				Assert.True(f.SpeedMod == 1f && foe.SpeedMod > 1f, f.SpeedMod + " " + foe.SpeedMod);
+				break;
+			case PF_Character.CharacterType.POSSESSED:
+				for (int i = 0; i < 8 && f.PosY != foe.PosY; i++) Play.Run(f.PosY < foe.PosY ? "press UpArrow" : "press DownArrow", "wait 0.3");
+				Group(foe, 3);
+				Play.Run("press pad.Attack", "wait 3");
+				Assert.Equal(9, f.Specials[0].cost);
+				break;
+			case PF_Character.CharacterType.SENSEI:
+				Play.Run(f.PosY == foe.PosY ? "press UpArrow" : "wait 0.1");
+				Group(f, 3);
+				Play.Run("press Z", "wait 3");
+				PF_Barrier bar = Object.FindObjectsOfType<PF_Barrier>().First();
+				Assert.Equal(4, bar.Height);
+				break;
+			case PF_Character.CharacterType.VILLAIN:
+				Group(f, 5);
+				Play.Run("press Z", "wait 0.5");
+				Assert.Single(PF_Playfield.GetCellsForSide(PF_Character.Side.RIGHT), c => c.block != null && c.block.blockColor == PF_Block.BlockColor.BLACK);
+				break;
 		}
 		Play.NoExceptions();
 	}

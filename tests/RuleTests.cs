@@ -55,6 +55,24 @@ public class RuleTests
 		Assert.Equal(twoAbove, ColorAt(1, 2));
 		Assert.All(new[] { 4, 5, 6 }, x => Assert.Equal(PF_Block.BlockColor.BLUE, ColorAt(x, 1)));
 		Assert.All(PF_Playfield.instance.AvailableCells, c => Assert.True(c.block != null && !c.block.CurrentlyFalling()));
+		Assert.Equal(3, WildAfterAnAttackWithWildChanceOne());
+		Play.NoExceptions();
+	}
+
+	/// <summary>Player 1's side spawns every block wild; attacks the blue three and counts the wild blocks on the left.</summary>
+	static int WildAfterAnAttackWithWildChanceOne()
+	{
+		P(0).WildChance = 1f;
+		Board("", "BBB");
+		Play.Run("press Z", "wait 1");
+		return PF_Playfield.LeftSideCells.Count(c => c.block != null && c.block.Wild);
+	}
+
+	[Fact]
+	public void EndlessSpawnsWildBlocksAtTheWildChance()
+	{
+		Match("Endless", 1);
+		Assert.Equal(3, WildAfterAnAttackWithWildChanceOne());
 		Play.NoExceptions();
 	}
 

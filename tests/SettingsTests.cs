@@ -69,6 +69,12 @@ public class SettingsTests
 		OpenProfiles();
 		Run("press DownArrow", "press Return", "wait 0.2");
 		Assert.Contains("SWAP BLOCKS / K", Play.Show());
+
+		// A new name starts from the default maps, not those of the profile chosen before it.
+		Run("press DownArrow 5", "press Return", "wait 0.3", "press Return", "wait 0.3");
+		PF_ControlMappingMenu.instance.mappers[0].SubmitName("b");
+		Run("wait 0.2");
+		Assert.Contains("SWAP BLOCKS / X", Play.Show());
 	}
 
 	[Fact]

@@ -160,8 +160,9 @@ public class VersusTests
 		Play.Run("press Return", "press DownArrow 5", "press Return");
 		Assert.Contains("[PF_PlayMenu]", Play.Show());
 		Assert.Contains("Not available in the demo!", Play.Show());
+		Play.NoExceptions();
 
-		Match("Doubles", 4);
+		Match("Doubles", 4, () => GameManager.TransferData[PF_GameplayManager.CHARACTER_SELECTION + 2] = GameManager.instance.characters[(int)PF_Character.CharacterType.MAMA].gameObject);
 		Assert.IsType<PF_GameModeTagTeam>(PF_GameplayManager.Mode);
 		Assert.Equal(4, PF_GameplayManager.Players.Length);
 		Assert.Same(P(0), PF_GameplayManager.Teams[0].GetActiveCharacter());
@@ -184,6 +185,18 @@ public class VersusTests
 		Play.Run("press X", "press UpArrow", "wait 0.2", "press X", "wait 0.1");
 		Assert.Equal(PF_Block.BlockColor.BLUE, ColorAt(1, 2));
 		Assert.Equal(PF_Block.BlockColor.YELLOW, ColorAt(1, 1));
+
+		// Slot 2 has no controller in the start: Mama's special and hype are commanded directly.
+		foreach (PF_Cell c in PF_Playfield.LeftSideCells) if (c.block != null) c.block.SetColor(P(2).Specials[0].color, false);
+		Play.Run("wait 0.1");
+		P(2).AttackCommand();
+		Play.Run("wait 0.3");
+		Assert.True(P(1).IsStunned && !P(0).IsStunned);
+		P(2).SetSuper(1f);
+		Play.Run("wait 1");
+		P(2).HypeCommand();
+		Until(() => P(2).IsHype, 2);
+		Assert.Equal(PF_UI.instance.superActiveColor, PF_UI.instance.playerHuds[0].superMeterFill.color);
 		Play.NoExceptions();
 	}
 
