@@ -23,6 +23,8 @@ public static class Play
 		prefs = prefs ?? Path.Combine(Path.GetTempPath(), "pf-tests-" + Guid.NewGuid().ToString("N"), "prefs.txt");
 		Directory.CreateDirectory(Path.GetDirectoryName(prefs));
 		Program.Reset();
+		// The same random deal every run, so that a test's outcome doesn't hang on chance.
+		UnityEngine.Random.InitState(1);
 		Program.Setup(prefs);
 		return prefs;
 	}
