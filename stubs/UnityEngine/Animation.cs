@@ -18,7 +18,6 @@ namespace UnityEngine
         public float floatParameter;
         public string stringParameter;
         public Object objectReferenceParameter;
-        public SendMessageOptions messageOptions = SendMessageOptions.DontRequireReceiver;
     }
 
     public sealed class AnimationClip : Object
@@ -146,16 +145,6 @@ namespace UnityEngine
         public RuntimeAnimatorController() { }
         public RuntimeAnimatorController(string name) { m_Name = name; }
 
-        public AnimationClip[] animationClips
-        {
-            get
-            {
-                List<AnimationClip> l = new List<AnimationClip>();
-                foreach (AnimatorStateData s in states) if (s.clip != null && !l.Contains(s.clip)) l.Add(s.clip);
-                return l.ToArray();
-            }
-        }
-
         /// <summary>Host helper: adds a state; the first one added is the default state.</summary>
         public AnimatorStateData AddState(string name, AnimationClip clip, string next = null)
         {
@@ -178,17 +167,6 @@ namespace UnityEngine
             foreach (AnimatorStateData s in states) if (s.name == name) return s;
             return null;
         }
-    }
-
-    public struct AnimatorStateInfo
-    {
-        internal string m_Name;
-        internal float m_NormalizedTime;
-        internal float m_Length;
-
-        public bool IsName(string name) { return m_Name != null && (name == m_Name || name == "Base Layer." + m_Name); }
-        public float normalizedTime { get { return m_NormalizedTime; } }
-        public float length { get { return m_Length; } }
     }
 
     public class Animator : Behaviour
@@ -216,7 +194,6 @@ namespace UnityEngine
         public void ResetTrigger(string name) { m_Triggers.Remove(name); }
         public void SetBool(string name, bool value) { m_Values[name] = value ? 1f : 0f; }
         public void SetFloat(string name, float value) { m_Values[name] = value; }
-        public void SetInteger(string name, int value) { m_Values[name] = value; }
 
         /// <summary>Without a time, a state already playing goes on rather than restarting, as in Unity.</summary>
         public void Play(string stateName) { Play(stateName, -1, float.NegativeInfinity); }
@@ -230,20 +207,6 @@ namespace UnityEngine
             Enter(s.name);
             float len = s.clip != null ? s.clip.length : 0f;
             if (normalizedTime > 0f) { m_Time = normalizedTime * len; m_JustEntered = false; }
-        }
-
-        public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex)
-        {
-            EnsureState();
-            AnimatorStateData s = m_Controller != null && m_State != null ? m_Controller.GetState(m_State) : null;
-            if (s == null) return new AnimatorStateInfo();
-            float len = s.clip != null ? s.clip.length : 0f;
-            return new AnimatorStateInfo
-            {
-                m_Name = s.name,
-                m_Length = len,
-                m_NormalizedTime = len > 0f ? m_Time / len : 1f
-            };
         }
 
         void EnsureState()

@@ -107,11 +107,6 @@ namespace UnityEngine
             Engine.invokes.Add(new InvokeEntry { owner = this, method = methodName, at = Time.time + time, frame = Time.frameCount });
         }
 
-        public void InvokeRepeating(string methodName, float time, float repeatRate)
-        {
-            Engine.invokes.Add(new InvokeEntry { owner = this, method = methodName, at = Time.time + time, rate = repeatRate, frame = Time.frameCount });
-        }
-
         public void CancelInvoke()
         {
             foreach (InvokeEntry e in Engine.invokes) if (ReferenceEquals(e.owner, this)) e.cancelled = true;
@@ -150,6 +145,5 @@ namespace UnityEngine
                 if (ReferenceEquals(c.owner, this) && ReferenceEquals(c.root, routine)) c.done = true;
         }
 
-        public void StopAllCoroutines() { Engine.StopCoroutinesOf(this); }
     }
 }

@@ -72,9 +72,6 @@ namespace UnityEngine
             if (down) Input.hostHeld.Add(key); else Input.hostHeld.Remove(key);
         }
 
-        public static void ReleaseAllKeys() { Input.hostHeld.Clear(); }
-
-        public static void SetMousePosition(Vector3 position) { Input.mousePosition = position; }
 
         // ---------------------------------------------------------------- frames and scenes
 
@@ -206,7 +203,6 @@ namespace UnityEngine
             Input.held.Clear();
             Input.heldLastFrame.Clear();
             Input.resetThisFrame = false;
-            Input.mousePosition = new Vector3(0f, 0f, 0f);
             Time.Reset();
         }
     }

@@ -14,15 +14,11 @@ namespace UnityEngine
         // Set by ResetInputAxes: every key reads as released for the rest of the frame.
         internal static bool resetThisFrame;
 
-        public static Vector3 mousePosition { get; internal set; }
-
         public static bool GetKey(KeyCode key) { return !resetThisFrame && held.Contains(key); }
         public static bool GetKeyDown(KeyCode key) { return !resetThisFrame && held.Contains(key) && !heldLastFrame.Contains(key); }
         public static bool GetKeyUp(KeyCode key) { return !resetThisFrame && !held.Contains(key) && heldLastFrame.Contains(key); }
 
-        public static bool GetMouseButton(int button) { return GetKey(KeyCode.Mouse0 + button); }
         public static bool GetMouseButtonDown(int button) { return GetKeyDown(KeyCode.Mouse0 + button); }
-        public static bool GetMouseButtonUp(int button) { return GetKeyUp(KeyCode.Mouse0 + button); }
 
         /// <summary>Any key or mouse button held this frame.</summary>
         public static bool anyKey { get { return !resetThisFrame && held.Count > 0; } }

@@ -53,7 +53,6 @@ namespace UnityEngine
 
         public static bool HasKey(string key) { return Values.ContainsKey(key); }
         public static void DeleteKey(string key) { if (Values.Remove(key)) Save(); }
-        public static void DeleteAll() { Values.Clear(); Save(); }
 
         // File format: one entry a line, "kind<TAB>key<TAB>value" with kind i, f or s; tabs,
         // newlines and backslashes in keys and strings are escaped.
