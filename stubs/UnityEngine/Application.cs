@@ -8,9 +8,6 @@ namespace UnityEngine
         /// <summary>Set once the game calls Quit; the host ends its frame loop when it sees it.</summary>
         public static bool quitRequested;
 
-        /// <summary>The last address the game asked to open, for the host to report.</summary>
-        public static string lastOpenedURL;
-
         public static void Quit()
         {
             quitRequested = true;
@@ -18,7 +15,6 @@ namespace UnityEngine
 
         public static void OpenURL(string url)
         {
-            lastOpenedURL = url;
             System.Console.WriteLine("Open URL: " + url);
         }
     }

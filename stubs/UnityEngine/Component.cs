@@ -39,7 +39,6 @@ namespace UnityEngine
         public GameObject gameObject { get { return m_GameObject; } }
         public Transform transform { get { return m_GameObject.m_Transform; } }
         public string tag { get { return m_GameObject.tag; } set { m_GameObject.tag = value; } }
-        public bool CompareTag(string tag) { return m_GameObject.CompareTag(tag); }
 
         public T GetComponent<T>() { return m_GameObject.GetComponent<T>(); }
         public Component GetComponent(Type type) { return m_GameObject.GetComponent(type); }
@@ -51,17 +50,11 @@ namespace UnityEngine
         public Component GetComponentInChildren(Type type, bool includeInactive) { return m_GameObject.GetComponentInChildren(type, includeInactive); }
         public T[] GetComponentsInChildren<T>() { return m_GameObject.GetComponentsInChildren<T>(false); }
         public T[] GetComponentsInChildren<T>(bool includeInactive) { return m_GameObject.GetComponentsInChildren<T>(includeInactive); }
-        public T GetComponentInParent<T>() { return m_GameObject.GetComponentInParent<T>(false); }
-        public T GetComponentInParent<T>(bool includeInactive) { return m_GameObject.GetComponentInParent<T>(includeInactive); }
 
         public void SendMessage(string methodName) { m_GameObject.SendMessage(methodName); }
         public void SendMessage(string methodName, object value) { m_GameObject.SendMessage(methodName, value); }
         public void SendMessage(string methodName, SendMessageOptions options) { m_GameObject.SendMessage(methodName, options); }
         public void SendMessage(string methodName, object value, SendMessageOptions options) { m_GameObject.SendMessage(methodName, value, options); }
-        public void BroadcastMessage(string methodName) { m_GameObject.BroadcastMessage(methodName); }
-        public void BroadcastMessage(string methodName, object parameter) { m_GameObject.BroadcastMessage(methodName, parameter); }
-        public void BroadcastMessage(string methodName, SendMessageOptions options) { m_GameObject.BroadcastMessage(methodName, options); }
-        public void BroadcastMessage(string methodName, object parameter, SendMessageOptions options) { m_GameObject.BroadcastMessage(methodName, parameter, options); }
     }
 
     public class Behaviour : Component
@@ -134,16 +127,6 @@ namespace UnityEngine
             return c;
         }
 
-        public void StopCoroutine(Coroutine routine)
-        {
-            if (routine != null) routine.done = true;
-        }
-
-        public void StopCoroutine(IEnumerator routine)
-        {
-            foreach (Coroutine c in Engine.coroutines)
-                if (ReferenceEquals(c.owner, this) && ReferenceEquals(c.root, routine)) c.done = true;
-        }
 
     }
 }

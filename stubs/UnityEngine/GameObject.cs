@@ -38,7 +38,6 @@ namespace UnityEngine
 
         public int layer { get { return m_Layer; } set { m_Layer = value; } }
         public string tag { get { return m_Tag; } set { m_Tag = value; } }
-        public bool CompareTag(string tag) { return m_Tag == tag; }
 
         public bool activeSelf { get { return m_ActiveSelf; } }
         public bool activeInHierarchy
@@ -130,27 +129,11 @@ namespace UnityEngine
             }
         }
 
-        public T GetComponentInParent<T>() { return GetComponentInParent<T>(false); }
-        public T GetComponentInParent<T>(bool includeInactive)
-        {
-            for (Transform t = m_Transform; t != null; t = t.m_Parent)
-            {
-                if (!includeInactive && !t.m_GameObject.activeInHierarchy) continue;
-                Component c = t.m_GameObject.GetComponent(typeof(T));
-                if (c != null) return (T)(object)c;
-            }
-            return default(T);
-        }
         // ---- messages: methods found by name on every MonoBehaviour, private ones included ----
         public void SendMessage(string methodName) { Send(methodName, null, false, SendMessageOptions.RequireReceiver); }
         public void SendMessage(string methodName, object value) { Send(methodName, value, true, SendMessageOptions.RequireReceiver); }
         public void SendMessage(string methodName, SendMessageOptions options) { Send(methodName, null, false, options); }
         public void SendMessage(string methodName, object value, SendMessageOptions options) { Send(methodName, value, true, options); }
-
-        public void BroadcastMessage(string methodName) { Broadcast(methodName, null, false, SendMessageOptions.RequireReceiver); }
-        public void BroadcastMessage(string methodName, object value) { Broadcast(methodName, value, true, SendMessageOptions.RequireReceiver); }
-        public void BroadcastMessage(string methodName, SendMessageOptions options) { Broadcast(methodName, null, false, options); }
-        public void BroadcastMessage(string methodName, object parameter, SendMessageOptions options) { Broadcast(methodName, parameter, true, options); }
 
         internal bool SendQuiet(string methodName, object value, bool hasValue)
         {
@@ -164,22 +147,6 @@ namespace UnityEngine
         {
             if (!SendQuiet(methodName, value, hasValue) && options == SendMessageOptions.RequireReceiver)
                 Engine.Log("SendMessage " + methodName + " has no receiver! (" + m_Name + ")");
-        }
-
-        void Broadcast(string methodName, object value, bool hasValue, SendMessageOptions options)
-        {
-            bool any = BroadcastQuiet(methodName, value, hasValue);
-            if (!any && options == SendMessageOptions.RequireReceiver)
-                Engine.Log("BroadcastMessage " + methodName + " has no receiver! (" + m_Name + ")");
-        }
-
-        bool BroadcastQuiet(string methodName, object value, bool hasValue)
-        {
-            if (!activeInHierarchy) return false;
-            bool any = SendQuiet(methodName, value, hasValue);
-            foreach (Transform child in m_Transform.m_Children.ToArray())
-                if (child.m_GameObject.BroadcastQuiet(methodName, value, hasValue)) any = true;
-            return any;
         }
 
         // ---- finders ----

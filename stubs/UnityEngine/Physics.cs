@@ -12,7 +12,18 @@ namespace UnityEngine
         public bool enabled { get { return m_Enabled; } set { m_Enabled = value; } }
         public bool isTrigger;
 
-        public Rigidbody attachedRigidbody { get { return GetComponentInParent<Rigidbody>(true); } }
+        public Rigidbody attachedRigidbody
+        {
+            get
+            {
+                for (Transform t = transform; t != null; t = t.m_Parent)
+                {
+                    Rigidbody r = t.m_GameObject.GetComponent<Rigidbody>();
+                    if (r != null) return r;
+                }
+                return null;
+            }
+        }
 
         /// <summary>The world-space axis-aligned box around the collider.</summary>
         public virtual Bounds bounds { get { return new Bounds(transform.position, new Vector3(0f, 0f, 0f)); } }
@@ -82,16 +93,6 @@ namespace UnityEngine
             return names.TryGetValue(layer, out n) ? n : "";
         }
 
-        public static int GetMask(params string[] layerNames)
-        {
-            int mask = 0;
-            foreach (string n in layerNames)
-            {
-                int l = NameToLayer(n);
-                if (l >= 0) mask |= 1 << l;
-            }
-            return mask;
-        }
     }
 
     /// <summary>The overlap checks HostLoop runs after each frame's updates.</summary>

@@ -24,7 +24,7 @@ namespace UnityEngine
             {
                 foreach (Camera c in FindObjectsOfType<Camera>())
                 {
-                    if (c.enabled && c.gameObject.activeInHierarchy && c.gameObject.CompareTag("MainCamera")) return c;
+                    if (c.enabled && c.gameObject.activeInHierarchy && c.gameObject.tag == "MainCamera") return c;
                 }
                 return null;
             }
