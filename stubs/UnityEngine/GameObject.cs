@@ -148,13 +148,5 @@ namespace UnityEngine
             if (!SendQuiet(methodName, value, hasValue) && options == SendMessageOptions.RequireReceiver)
                 Engine.Log("SendMessage " + methodName + " has no receiver! (" + m_Name + ")");
         }
-
-        // ---- finders ----
-        public static GameObject Find(string name)
-        {
-            foreach (GameObject go in Engine.allObjects.ToArray())
-                if (!go.m_Destroyed && !Engine.InPrefab(go) && go.activeInHierarchy && go.m_Name == name) return go;
-            return null;
-        }
     }
 }
