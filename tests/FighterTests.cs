@@ -13,15 +13,7 @@ public class FighterTests
 	{
 		Play.Start();
 		GameManager.ClearTransferData();
-		GameManager.SelectedMode = "Versus";
-		PF_Character.CharacterType[] pair = { fighter, PF_Character.CharacterType.PSYCHIC };
-		for (int i = 0; i < 2; i++)
-		{
-			GameManager.TransferData[PF_GameplayManager.CHARACTER_SELECTION + i] = GameManager.instance.characters[(int)pair[i]].gameObject;
-			GameManager.TransferData[PF_GameplayManager.PALETTE + i] = 0;
-			GameManager.TransferData["ControllerAssignment" + i] = i;
-		}
-		PhotonNetwork.offlineMode = true;
+		Play.HandOver("Versus", fighter, PF_Character.CharacterType.PSYCHIC);
 		HostLoop.LoadScene("PF_Gameplay");
 		for (int i = 0; i < 30 && PF_GameplayManager.State != PF_GameplayManager.GameState.PLAYING; i++) Play.Run("wait 0.25");
 		return PF_GameplayManager.Players[0];

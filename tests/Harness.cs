@@ -29,6 +29,23 @@ public static class Play
 		return prefs;
 	}
 
+	/// <summary>
+	/// Hands gameplay the mode and the fighters as GameManager.StartDemo does (adding to what is
+	/// already set): slot i plays fighters[i] on Rewired player i (1 is the pad), odd slots in the
+	/// second palette. The caller loads PF_Gameplay.
+	/// </summary>
+	public static void HandOver(string mode, params PF_Character.CharacterType[] fighters)
+	{
+		GameManager.SelectedMode = mode;
+		for (int i = 0; i < fighters.Length; i++)
+		{
+			GameManager.TransferData[PF_GameplayManager.CHARACTER_SELECTION + i] = GameManager.instance.characters[(int)fighters[i]].gameObject;
+			GameManager.TransferData[PF_GameplayManager.PALETTE + i] = i % 2;
+			GameManager.TransferData["ControllerAssignment" + i] = i;
+		}
+		PhotonNetwork.offlineMode = true;
+	}
+
 	/// <summary>Runs typed commands as the start reads them; returns what they printed.</summary>
 	public static string Run(params string[] commands)
 	{

@@ -4,20 +4,10 @@ using Xunit;
 
 public class ModeTests
 {
-	/// <summary>
-	/// Hands the mode and fighters over as GameManager.StartDemo does (adding to what is already set),
-	/// player i on controller i (1 is the pad), and loads gameplay.
-	/// </summary>
+	/// <summary>Hands the mode and fighters over (Play.HandOver) and loads gameplay.</summary>
 	static void HandOver(string mode, params PF_Character.CharacterType[] fighters)
 	{
-		GameManager.SelectedMode = mode;
-		for (int i = 0; i < fighters.Length; i++)
-		{
-			GameManager.TransferData[PF_GameplayManager.CHARACTER_SELECTION + i] = GameManager.instance.characters[(int)fighters[i]].gameObject;
-			GameManager.TransferData[PF_GameplayManager.PALETTE + i] = 0;
-			GameManager.TransferData["ControllerAssignment" + i] = i;
-		}
-		PhotonNetwork.offlineMode = true;
+		Play.HandOver(mode, fighters);
 		HostLoop.LoadScene("PF_Gameplay");
 	}
 

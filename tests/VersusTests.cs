@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -47,16 +48,9 @@ public class VersusTests
 		Play.Start();
 		GameManager.ClearTransferData();
 		GameManager.TransferData["AttractModeTime"] = DateTime.Now;
-		GameManager.SelectedMode = mode;
-		for (int i = 0; i < players; i++)
-		{
-			GameManager.TransferData[PF_GameplayManager.CHARACTER_SELECTION + i] = GameManager.instance.characters[(int)PF_Character.CharacterType.LUCHADOR].gameObject;
-			GameManager.TransferData[PF_GameplayManager.PALETTE + i] = i % 2;
-			GameManager.TransferData["ControllerAssignment" + i] = i;
-		}
+		Play.HandOver(mode, Enumerable.Repeat(PF_Character.CharacterType.LUCHADOR, players).ToArray());
 		GameManager.TransferData["SelectedStage"] = 0;
 		if (rules != null) rules();
-		PhotonNetwork.offlineMode = true;
 		GameManager.LoadLevel(GameManager.GAMEPLAY_SCENE);
 		Until(() => PF_GameplayManager.instance != null && PF_GameplayManager.State == PF_GameplayManager.GameState.PLAYING, 6);
 	}
