@@ -70,7 +70,6 @@ public class PF_GameSetupUI : MenuBase
 
     // Set when leaving for game rules or stage select, so coming back keeps every pick.
     private bool resuming;
-    private int enterFrame = -1;
     private bool canStart;
     private bool pendingComputerPick;
     private bool pendingDifficulty;
@@ -110,11 +109,6 @@ public class PF_GameSetupUI : MenuBase
         if (moveCursorSound == null)
             moveCursorSound = PF_SoundBank.MenuCycle;
 
-        // The slots read input again at the end of this frame, so the press that opened the screen
-        // is not also read here.
-        enterFrame = Time.frameCount;
-        SetPlayersEnabled(false);
-
         if (!resuming)
         {
             Setup();
@@ -126,12 +120,6 @@ public class PF_GameSetupUI : MenuBase
         {
             characterPanels[i].SetHandicap(i % 2 == 0 ? GameManager.PlayerHandicapLeft : GameManager.PlayerHandicapRight);
         }
-    }
-
-    public override void Exit()
-    {
-        SetPlayersEnabled(false);
-        base.Exit();
     }
 
     /// <summary>
@@ -234,11 +222,8 @@ public class PF_GameSetupUI : MenuBase
                 return;
         }
 
-        if (Time.frameCount != enterFrame)
-        {
-            CheckLeaving();
-            CheckJoining();
-        }
+        CheckLeaving();
+        CheckJoining();
 
         if (pendingComputerPick)
         {
@@ -253,18 +238,9 @@ public class PF_GameSetupUI : MenuBase
 
         canStart = startGameLabel.gameObject.activeSelf && AllReady();
 
-        SetPlayersEnabled(true);
         for (int i = 0; i < setupPlayers.Length; i++)
         {
             lastStates[i] = setupPlayers[i].CurrentState;
-        }
-    }
-
-    void SetPlayersEnabled(bool e)
-    {
-        for (int i = 0; i < setupPlayers.Length; i++)
-        {
-            setupPlayers[i].enabled = e;
         }
     }
 

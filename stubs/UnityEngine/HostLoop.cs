@@ -88,8 +88,9 @@ namespace UnityEngine
             Time.Advance(seconds);
             Input.BeginFrame();
 
-            // Only behaviours enabled when the frame begins are updated in it; one switched on by
-            // another's Update gets its first Update next frame, so it can't read the same press.
+            // Only behaviours enabled when the frame begins are updated in it (Update and
+            // LateUpdate); one switched on by another's Update gets its first Update next frame, so
+            // it can't read the same press.
             List<MonoBehaviour> scripts = LiveScripts().FindAll(b => b.m_EnableCalled);
             foreach (MonoBehaviour b in scripts)
                 if (b.m_EnableCalled && !b.m_Started && !b.m_Destroyed)
@@ -112,7 +113,7 @@ namespace UnityEngine
 
             Contacts.Step();
 
-            foreach (MonoBehaviour b in LiveScripts())
+            foreach (MonoBehaviour b in scripts)
                 if (b.m_EnableCalled && b.m_Started && !b.m_Destroyed) Engine.CallNoArg(b, "LateUpdate");
 
             if (Tweens != null)
