@@ -32,16 +32,30 @@ public static class FighterParts
 	/// Idle when they end; Victory, Defeat and TimeUp hold their last frame. The clips carry the
 	/// events PF_CallbackReceiver forwards. extraSpecialActions adds CharacterAction(0) events after
 	/// the special's attack frame, actionGap apart (Schoolgirl's extra waves); teleport adds the
-	/// Ghost's "Teleport" trigger and state.
+	/// Ghost's "Teleport" trigger and state; charge makes the attack wait in Charge while the
+	/// "AttackHeld" bool is true (Mama and Robot), its PF_ChargeState filling the charge in a second.
 	/// </summary>
-	public static RuntimeAnimatorController CharacterController(string name, int extraSpecialActions = 0, float actionGap = 0.25f, bool teleport = false)
+	public static RuntimeAnimatorController CharacterController(string name, int extraSpecialActions = 0, float actionGap = 0.25f, bool teleport = false, bool charge = false)
 	{
 		RuntimeAnimatorController c = new RuntimeAnimatorController(name + "Controller");
 		c.AddState("Idle", Clip(name + "_Idle", 1f, true));
-		c.AddState("Attack", Clip(name + "_Attack", 0.3f, false,
-			0f, "AttackEnter", 0,
-			0.1f, "AttackFrame", 0,
-			0.3f, "AttackExit", 0), "Idle");
+		if (charge)
+		{
+			c.AddState("Attack", Clip(name + "_Attack", 0.1f, false,
+				0f, "AttackEnter", 0), "Charge");
+			c.AddState("Charge", Clip(name + "_Charge", 1f, false)).behaviours.Add(new PF_ChargeState());
+			c.AddTransition("Charge", "Release").WhenNot("AttackHeld");
+			c.AddState("Release", Clip(name + "_Release", 0.2f, false,
+				0f, "AttackFrame", 0,
+				0.2f, "AttackExit", 0), "Idle");
+		}
+		else
+		{
+			c.AddState("Attack", Clip(name + "_Attack", 0.3f, false,
+				0f, "AttackEnter", 0,
+				0.1f, "AttackFrame", 0,
+				0.3f, "AttackExit", 0), "Idle");
+		}
 
 		float frame = 0.25f;
 		float end = frame + extraSpecialActions * actionGap + 0.25f;

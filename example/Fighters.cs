@@ -102,7 +102,8 @@ public static class Fighters
 
 		Put(PF_Character.CharacterType.LUCHADOR, Fighter<PF_Character_Luchador>("Luchador", wave, (go, c) =>
 		{
-			c.strongWavePrefab = FighterParts.Wave<PF_Wave>("LuchadorStrongWave", 8f, 3f, 2f);
+			// Flying Justice: a wave with negative power, which passes over the enemy waves.
+			c.strongWavePrefab = FighterParts.Wave<PF_Wave>("LuchadorStrongWave", 8f, 3f, -1f);
 			FighterParts.Special(go, PF_Block.BlockColor.RED, 6, c.strongWavePrefab, 9f);
 		}, "Classic", new Color(0.9f, 0.2f, 0.2f), "Azul", new Color(0.2f, 0.3f, 0.9f), "Oro", new Color(0.9f, 0.8f, 0.2f)));
 
@@ -113,7 +114,8 @@ public static class Fighters
 			// Meteor Impact: a field-wide blast put on the opponent's explosion layer.
 			c.specialShockwavePrefab = FighterParts.Shockwave("MamaShockwave", new Vector3(40f, 4f, 40f), 0.25f);
 			FighterParts.Special(go, PF_Block.BlockColor.YELLOW, 7, c.specialShockwavePrefab, 0f);
-		}, "Classic", new Color(0.9f, 0.6f, 0.7f), "Curlers", new Color(0.6f, 0.9f, 0.7f), "Sunday", new Color(0.6f, 0.4f, 0.8f)));
+		}, "Classic", new Color(0.9f, 0.6f, 0.7f), "Curlers", new Color(0.6f, 0.9f, 0.7f), "Sunday", new Color(0.6f, 0.4f, 0.8f)),
+			FighterParts.CharacterController("Mama", charge: true));
 
 		Put(PF_Character.CharacterType.MASCOT, Fighter<PF_Character_Mascot>("Mascot", wave, (go, c) =>
 		{
@@ -159,7 +161,8 @@ public static class Fighters
 			c.introAnimationShield.sprite = Make.Blank("RobotIntroShield");
 			// Overclock: the special buys shield time, so it fires nothing.
 			FighterParts.Special(go, PF_Block.BlockColor.BLUE, 10, wave, 6f);
-		}, "Classic", new Color(0.6f, 0.6f, 0.7f), "Rust", new Color(0.7f, 0.4f, 0.2f), "Neon", new Color(0.2f, 0.9f, 0.6f), "Gold", new Color(0.9f, 0.8f, 0.3f)));
+		}, "Classic", new Color(0.6f, 0.6f, 0.7f), "Rust", new Color(0.7f, 0.4f, 0.2f), "Neon", new Color(0.2f, 0.9f, 0.6f), "Gold", new Color(0.9f, 0.8f, 0.3f)),
+			FighterParts.CharacterController("Robot", charge: true));
 
 		int schoolgirlWaves = 4;
 		Put(PF_Character.CharacterType.SCHOOLGIRL, Fighter<PF_Character_Schoolgirl>("Schoolgirl", wave, (go, c) =>

@@ -412,7 +412,7 @@ public static class GameplayScene
 
 	static GameObject MakeTutorialMode()
 	{
-		GameObject tutorialCharacter = Fighters.All[(int)PF_Character.CharacterType.PSYCHIC];
+		GameObject tutorialCharacter = Fighters.All[(int)PF_Character.CharacterType.LUCHADOR];
 		return Make.Prefab("PF_Tutorial", go =>
 		{
 			PF_Tutorial mode = go.AddComponent<PF_Tutorial>();

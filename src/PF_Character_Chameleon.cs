@@ -112,6 +112,7 @@ public class PF_Character_Chameleon : PF_Character {
 
 				//switch color
 				curCell.block.SetColor(currentPaintColor, true);
+				currentPaints--;
                 // The repainted block may now match wild blocks, so wild grouping is refreshed
                 // straight after the colour change.
                 PF_Playfield.UpdateWildBlocks(this);

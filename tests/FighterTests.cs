@@ -59,7 +59,12 @@ public class FighterTests
 		PF_Character opponent = PF_GameplayManager.Players[1];
 		switch (effect)
 		{
-			case "paint can full": Assert.Equal(1f, fighter.SuperMeter); break;
+			case "paint can full":
+				Assert.Equal(1f, fighter.SuperMeter);
+				// Each paint (pick, then swap) uses a charge: four empty the can.
+				Play.Run("wait 1", "press X 8");
+				Assert.Equal(0f, fighter.SuperMeter);
+				break;
 			case "opponent stunned": Assert.True(opponent.IsStunned); break;
 			case "level up": Assert.Equal(1.1f, fighter.SpeedMod, 3); break;
 			case "shadow clone": Assert.NotNull(Object.FindObjectOfType<PF_ShadowClone>()); break;
@@ -84,6 +89,32 @@ public class FighterTests
 	}
 
 	static int Waves(PF_Character c) { return PF_GameplayManager.WaveList.Count(w => w != null && w.Owner == c); }
+
+	/// <summary>
+	/// Holding Attack charges the wave: Mama's tap, half and full charges fire her weak, normal and
+	/// strong waves; Robot's full charge moves twice as fast as its tap.
+	/// </summary>
+	[Theory]
+	[InlineData(PF_Character.CharacterType.MAMA)]
+	[InlineData(PF_Character.CharacterType.ROBOT)]
+	public void HoldingAttackChargesTheWave(PF_Character.CharacterType type)
+	{
+		PF_Character f = Match(type);
+		List<string> names = new List<string>();
+		List<float> speeds = new List<float>();
+		foreach (string attack in new[] { "press Z", "hold Z 0.7", "hold Z 1.5" })
+		{
+			Group(f, 3);
+			Play.Run(attack, "wait 0.2");
+			PF_Wave w = PF_GameplayManager.WaveList.Last(x => x != null && x.Owner == f);
+			names.Add(w.name.Split('(')[0]);
+			speeds.Add(w.curMovementSpeed);
+			Play.Run("wait 1.5");
+		}
+		if (type == PF_Character.CharacterType.MAMA) Assert.Equal(new[] { "MamaWeakWave", "Wave", "MamaStrongWave" }, names);
+		else Assert.Equal(2f * speeds[0], speeds[2], 2);
+		Play.NoExceptions();
+	}
 
 	[Theory]
 	[InlineData(PF_Character.CharacterType.CHAMELEON)]

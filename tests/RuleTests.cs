@@ -118,6 +118,12 @@ public class RuleTests
 		Until(NoWaves, 3);
 		Assert.Equal(6, Line);
 		Assert.Equal(meter + P(1).meterPerParry, P(1).SuperMeter, 3);
+
+		// Luchador's special, a wave of negative power, passes the waves it meets and hits.
+		Board("", "RRRRRR...BBB");
+		Play.Run("wait 0.1", "press Z+pad.Attack", "wait 0.2");
+		Until(NoWaves, 3);
+		Assert.Equal(7, Line);
 		Play.NoExceptions();
 	}
 

@@ -103,6 +103,19 @@ namespace UnityEngine
 
     // ------------------------------------------------------------------ Animator
 
+    /// <summary>A script on an animator state, told each frame the state plays (stateless: one instance serves every animator).</summary>
+    public abstract class StateMachineBehaviour : Object
+    {
+        public virtual void OnStateUpdate(Animator animator, AnimatorStateInfo stateInfo, int layerIndex) { }
+    }
+
+    public struct AnimatorStateInfo
+    {
+        public AnimatorStateInfo(float normalizedTime) { this.normalizedTime = normalizedTime; }
+        /// <summary>Time in the state over its clip's length: past 1 once a clip that does not loop has ended.</summary>
+        public readonly float normalizedTime;
+    }
+
     /// <summary>Host data: one state of a controller, the clip it plays and the state it moves to when the clip ends.</summary>
     public sealed class AnimatorStateData
     {
@@ -111,6 +124,7 @@ namespace UnityEngine
         public float speed = 1f;
         /// <summary>State entered when a non-looping clip ends (null: stay on the last frame).</summary>
         public string next;
+        public readonly List<StateMachineBehaviour> behaviours = new List<StateMachineBehaviour>();
     }
 
     /// <summary>Host data: a transition taken when all its conditions hold (and, if atEnd, once the clip has ended).</summary>
@@ -287,6 +301,11 @@ namespace UnityEngine
             string state = m_State;
             if (s.clip != null) s.clip.FireEvents(m_GameObject, from, loop ? to : Mathf.Min(to, len), entered, loop);
             if (m_State != state || m_Destroyed || !m_Enabled) return;
+            foreach (StateMachineBehaviour b in s.behaviours)
+            {
+                try { b.OnStateUpdate(this, new AnimatorStateInfo(len > 0f ? m_Time / len : 1f), 0); }
+                catch (System.Exception ex) { Engine.Report(ex); }
+            }
             if (!loop && m_Time >= len && s.next != null && !HasAtEndTransition(state)) Enter(s.next);
             else if (!loop && m_Time >= len) TryTransition(true);
         }
