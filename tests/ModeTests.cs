@@ -99,7 +99,7 @@ public class ModeTests
 			Play.Run("press Z", "wait 3.5");
 		}
 		Assert.True(Score() >= 100, Play.Show());
-		HostLoop.Run(95f, 0.2f);
+		for (int i = 0; i < 475; i++) HostLoop.RunFrame(0.2f);
 		UntilState(PF_GameplayManager.GameState.POSTGAME, 5f);
 		Assert.Equal(Score(), PlayerPrefs.GetInt("HighScoreTARGETS"));
 		Assert.Contains("NEW HIGH SCORE!! / " + Score(), Play.Show());

@@ -25,9 +25,7 @@ public enum PhotonTargets
     Others,
     MasterClient,
     AllBuffered,
-    OthersBuffered,
-    AllViaServer,
-    AllBufferedViaServer
+    OthersBuffered
 }
 
 public class PhotonPlayer
@@ -59,12 +57,7 @@ public class Room
 
 public class PhotonStream
 {
-    public bool isWriting { get; private set; }
-
-    internal PhotonStream(bool writing)
-    {
-        isWriting = writing;
-    }
+    public bool isWriting { get; }
 }
 
 public struct PhotonMessageInfo

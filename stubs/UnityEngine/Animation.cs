@@ -26,7 +26,6 @@ namespace UnityEngine
         public WrapMode wrapMode = WrapMode.Once;
         readonly List<AnimationEvent> m_Events = new List<AnimationEvent>();
 
-        public AnimationClip() { }
         /// <summary>Host helper: a named clip of that length.</summary>
         public AnimationClip(string name, float length, bool loop = false)
         {
@@ -36,14 +35,7 @@ namespace UnityEngine
         }
 
         public bool isLooping { get { return wrapMode == WrapMode.Loop || wrapMode == WrapMode.PingPong; } }
-        public AnimationEvent[] events
-        {
-            get { return m_Events.ToArray(); }
-            set { m_Events.Clear(); if (value != null) m_Events.AddRange(value); }
-        }
         public void AddEvent(AnimationEvent evt) { m_Events.Add(evt); }
-
-        internal List<AnimationEvent> EventList { get { return m_Events; } }
 
         /// <summary>
         /// Sends the events whose times fall in (from, to] (or [from, to] when fromInclusive) to
@@ -133,7 +125,6 @@ namespace UnityEngine
             conditions.Add(new Condition { parameter = parameter, mode = mode, threshold = threshold });
             return this;
         }
-        public AnimatorTransitionData AtEnd() { atEnd = true; return this; }
     }
 
     public class RuntimeAnimatorController : Object
@@ -193,17 +184,12 @@ namespace UnityEngine
         public void SetTrigger(string name) { m_Triggers.Add(name); }
         public void ResetTrigger(string name) { m_Triggers.Remove(name); }
         public void SetBool(string name, bool value) { m_Values[name] = value ? 1f : 0f; }
-        public void SetFloat(string name, float value) { m_Values[name] = value; }
 
-        /// <summary>Without a time, a state already playing goes on rather than restarting, as in Unity.</summary>
-        public void Play(string stateName) { Play(stateName, -1, float.NegativeInfinity); }
-        public void Play(string stateName, int layer) { Play(stateName, layer, float.NegativeInfinity); }
         public void Play(string stateName, int layer, float normalizedTime)
         {
             if (m_Controller == null) return;
             AnimatorStateData s = m_Controller.GetState(stateName);
             if (s == null) { Engine.Log("Animator.Play: state '" + stateName + "' not found on " + name); return; }
-            if (float.IsNegativeInfinity(normalizedTime) && m_State == s.name) return;
             Enter(s.name);
             float len = s.clip != null ? s.clip.length : 0f;
             if (normalizedTime > 0f) { m_Time = normalizedTime * len; m_JustEntered = false; }
@@ -320,15 +306,9 @@ namespace UnityEngine
 
         public AnimationClip clip { get { return m_Clip; } }
         public float length { get { return m_Clip.length; } }
-        public bool enabled { get { return m_Playing; } set { m_Playing = value; } }
-        public float normalizedTime
-        {
-            get { return m_Clip.length > 0f ? time / m_Clip.length : 0f; }
-            set { time = value * m_Clip.length; }
-        }
     }
 
-    public sealed class Animation : Behaviour, IEnumerable
+    public sealed class Animation : Behaviour
     {
         List<AnimationState> m_States = new List<AnimationState>();
         AnimationClip m_Clip;
@@ -338,11 +318,8 @@ namespace UnityEngine
         /// <summary>The default clip, played by Play() and on enable when playAutomatically.</summary>
         public AnimationClip clip
         {
-            get { return m_Clip; }
             set { m_Clip = value; if (value != null && GetState(value.name) == null) AddClip(value, value.name); }
         }
-
-        public AnimationState this[string name] { get { return GetState(name); } }
 
         public void AddClip(AnimationClip clip, string newName)
         {
@@ -355,17 +332,6 @@ namespace UnityEngine
         {
             foreach (AnimationState s in m_States) if (s.name == name) return s;
             return null;
-        }
-
-        public bool isPlaying
-        {
-            get { foreach (AnimationState s in m_States) if (s.m_Playing) return true; return false; }
-        }
-
-        public bool IsPlaying(string name)
-        {
-            AnimationState s = GetState(name);
-            return s != null && s.m_Playing;
         }
 
         public bool Play() { return m_Clip != null && Play(m_Clip.name); }
@@ -385,14 +351,6 @@ namespace UnityEngine
         {
             foreach (AnimationState s in m_States) { s.m_Playing = false; s.time = 0f; }
         }
-
-        public void Stop(string name)
-        {
-            AnimationState s = GetState(name);
-            if (s != null) { s.m_Playing = false; s.time = 0f; }
-        }
-
-        public IEnumerator GetEnumerator() { return m_States.GetEnumerator(); }
 
         internal override void EngineEnable()
         {

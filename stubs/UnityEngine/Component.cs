@@ -38,23 +38,13 @@ namespace UnityEngine
 
         public GameObject gameObject { get { return m_GameObject; } }
         public Transform transform { get { return m_GameObject.m_Transform; } }
-        public string tag { get { return m_GameObject.tag; } set { m_GameObject.tag = value; } }
 
         public T GetComponent<T>() { return m_GameObject.GetComponent<T>(); }
-        public Component GetComponent(Type type) { return m_GameObject.GetComponent(type); }
         public T[] GetComponents<T>() { return m_GameObject.GetComponents<T>(); }
-        public Component[] GetComponents(Type type) { return m_GameObject.GetComponents(type); }
         public T GetComponentInChildren<T>() { return m_GameObject.GetComponentInChildren<T>(false); }
         public T GetComponentInChildren<T>(bool includeInactive) { return m_GameObject.GetComponentInChildren<T>(includeInactive); }
-        public Component GetComponentInChildren(Type type) { return m_GameObject.GetComponentInChildren(type, false); }
-        public Component GetComponentInChildren(Type type, bool includeInactive) { return m_GameObject.GetComponentInChildren(type, includeInactive); }
         public T[] GetComponentsInChildren<T>() { return m_GameObject.GetComponentsInChildren<T>(false); }
         public T[] GetComponentsInChildren<T>(bool includeInactive) { return m_GameObject.GetComponentsInChildren<T>(includeInactive); }
-
-        public void SendMessage(string methodName) { m_GameObject.SendMessage(methodName); }
-        public void SendMessage(string methodName, object value) { m_GameObject.SendMessage(methodName, value); }
-        public void SendMessage(string methodName, SendMessageOptions options) { m_GameObject.SendMessage(methodName, options); }
-        public void SendMessage(string methodName, object value, SendMessageOptions options) { m_GameObject.SendMessage(methodName, value, options); }
     }
 
     public class Behaviour : Component
@@ -98,12 +88,6 @@ namespace UnityEngine
         public void Invoke(string methodName, float time)
         {
             Engine.invokes.Add(new InvokeEntry { owner = this, method = methodName, at = Time.time + time, frame = Time.frameCount });
-        }
-
-        public void CancelInvoke()
-        {
-            foreach (InvokeEntry e in Engine.invokes) if (ReferenceEquals(e.owner, this)) e.cancelled = true;
-            Engine.invokes.RemoveAll(e => e.cancelled);
         }
 
         public void CancelInvoke(string methodName)

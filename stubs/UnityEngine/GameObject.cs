@@ -33,7 +33,6 @@ namespace UnityEngine
             Engine.allObjects.Add(this);
         }
 
-        public GameObject gameObject { get { return this; } }
         public Transform transform { get { return m_Transform; } }
 
         public int layer { get { return m_Layer; } set { m_Layer = value; } }
@@ -90,17 +89,9 @@ namespace UnityEngine
                 if (!c.m_Destroyed && c is T) list.Add((T)(object)c);
             return list.ToArray();
         }
-        public Component[] GetComponents(Type type)
-        {
-            List<Component> list = new List<Component>();
-            foreach (Component c in m_Components)
-                if (!c.m_Destroyed && type.IsInstanceOfType(c)) list.Add(c);
-            return list.ToArray();
-        }
 
         public T GetComponentInChildren<T>() { return GetComponentInChildren<T>(false); }
         public T GetComponentInChildren<T>(bool includeInactive) { return (T)(object)GetComponentInChildren(typeof(T), includeInactive); }
-        public Component GetComponentInChildren(Type type) { return GetComponentInChildren(type, false); }
         public Component GetComponentInChildren(Type type, bool includeInactive)
         {
             List<Component> list = new List<Component>();

@@ -38,7 +38,7 @@ namespace UnityEngine
         /// <summary>
         /// Marks a GameObject as a prefab (an asset): it and its children get no Awake, Update or
         /// contacts, are not found by FindObjectOfType, and survive scene loads; Instantiate makes
-        /// live copies. Build its components inside Build or a scene builder (or after this call)
+        /// live copies. Build its components inside a scene builder (or after this call)
         /// so that Awake does not run on it first.
         /// </summary>
         public static GameObject MakePrefab(GameObject go)
@@ -47,14 +47,6 @@ namespace UnityEngine
             go.m_IsPrefab = true;
             Engine.RefreshTree(go);
             return go;
-        }
-
-        /// <summary>Runs build with Awake/OnEnable held until it returns, as a scene load does.</summary>
-        public static void Build(Action build)
-        {
-            Engine.Suspend();
-            try { build(); }
-            finally { Engine.Resume(); }
         }
 
         /// <summary>Where PlayerPrefs are kept (default: PlayerPrefs.txt beside the program).</summary>
@@ -125,12 +117,6 @@ namespace UnityEngine
             Coroutine.RunPhase(Coroutine.Phase.EndOfFrame);
             Engine.ProcessDestroys(false);
             if (SceneManager.pending != null) SceneManager.LoadNow(SceneManager.pending);
-        }
-
-        /// <summary>Runs frames of frameSeconds until at least seconds have passed.</summary>
-        public static void Run(float seconds, float frameSeconds = 1f / 60f)
-        {
-            for (float t = 0f; t < seconds - 1e-5f; t += frameSeconds) RunFrame(frameSeconds);
         }
 
         static void RunInvokes()

@@ -16,7 +16,6 @@ namespace UnityEngine
 
         public static bool GetKey(KeyCode key) { return !resetThisFrame && held.Contains(key); }
         public static bool GetKeyDown(KeyCode key) { return !resetThisFrame && held.Contains(key) && !heldLastFrame.Contains(key); }
-        public static bool GetKeyUp(KeyCode key) { return !resetThisFrame && !held.Contains(key) && heldLastFrame.Contains(key); }
 
         public static bool GetMouseButtonDown(int button) { return GetKeyDown(KeyCode.Mouse0 + button); }
 
@@ -36,7 +35,7 @@ namespace UnityEngine
 
         public static void ResetInputAxes() { resetThisFrame = true; }
 
-        /// <summary>Start of a frame: last frame's keys are kept for Down/Up, the host's become current.</summary>
+        /// <summary>Start of a frame: last frame's keys are kept for Down, the host's become current.</summary>
         internal static void BeginFrame()
         {
             heldLastFrame.Clear();

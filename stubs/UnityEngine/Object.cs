@@ -48,26 +48,6 @@ namespace UnityEngine
         public override int GetHashCode() { return m_Id; }
 
         // ---- Instantiate ----
-        public static Object Instantiate(Object original)
-        {
-            return Engine.Instantiate(original, null, false, null, null);
-        }
-        public static Object Instantiate(Object original, Transform parent)
-        {
-            return Engine.Instantiate(original, parent, false, null, null);
-        }
-        public static Object Instantiate(Object original, Transform parent, bool instantiateInWorldSpace)
-        {
-            return Engine.Instantiate(original, parent, instantiateInWorldSpace, null, null);
-        }
-        public static Object Instantiate(Object original, Vector3 position, Quaternion rotation)
-        {
-            return Engine.Instantiate(original, null, true, position, rotation);
-        }
-        public static Object Instantiate(Object original, Vector3 position, Quaternion rotation, Transform parent)
-        {
-            return Engine.Instantiate(original, parent, true, position, rotation);
-        }
         public static T Instantiate<T>(T original) where T : Object
         {
             return (T)Engine.Instantiate(original, null, false, null, null);
@@ -83,10 +63,6 @@ namespace UnityEngine
         public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object
         {
             return (T)Engine.Instantiate(original, null, true, position, rotation);
-        }
-        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object
-        {
-            return (T)Engine.Instantiate(original, parent, true, position, rotation);
         }
 
         // ---- Destroy ----

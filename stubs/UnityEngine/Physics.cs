@@ -63,9 +63,7 @@ namespace UnityEngine
     public class Collision
     {
         internal Collider m_Collider;
-        public Collider collider { get { return m_Collider; } }
         public GameObject gameObject { get { return m_Collider.gameObject; } }
-        public Transform transform { get { return m_Collider.transform; } }
     }
 
     public struct LayerMask
@@ -76,7 +74,6 @@ namespace UnityEngine
         };
 
         int m_Mask;
-        public int value { get { return m_Mask; } set { m_Mask = value; } }
 
         public static implicit operator int(LayerMask mask) { return mask.m_Mask; }
         public static implicit operator LayerMask(int intVal) { LayerMask m; m.m_Mask = intVal; return m; }

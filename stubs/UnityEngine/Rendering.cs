@@ -7,7 +7,7 @@ using System.Collections.Generic;
 namespace UnityEngine
 {
     [Flags]
-    public enum DepthTextureMode { None = 0, Depth = 1, DepthNormals = 2 }
+    public enum DepthTextureMode { None = 0, Depth = 1 }
 
     public class Camera : Behaviour
     {
@@ -99,7 +99,6 @@ namespace UnityEngine
 
         public Color GetColor(string name) { Color c; return colors.TryGetValue(name, out c) ? c : Color.clear; }
         public void SetColor(string name, Color value) { colors[name] = value; }
-        public float GetFloat(string name) { float f; return floats.TryGetValue(name, out f) ? f : 0f; }
         public void SetFloat(string name, float value) { floats[name] = value; }
         public Texture GetTexture(string name) { Texture t; return textures.TryGetValue(name, out t) ? t : null; }
         public void SetTexture(string name, Texture value) { textures[name] = value; }
@@ -172,8 +171,6 @@ namespace UnityEngine
     {
         public bool playOnAwake = true;
         bool m_Playing;
-
-        public bool isPlaying { get { return m_Playing; } }
 
         public void Play()
         {

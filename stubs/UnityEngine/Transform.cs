@@ -150,19 +150,6 @@ namespace UnityEngine
                 Engine.RefreshTree(m_GameObject);
         }
 
-        public Transform Find(string n)
-        {
-            Transform t = this;
-            foreach (string part in n.Split('/'))
-            {
-                Transform found = null;
-                foreach (Transform c in t.m_Children) if (c.name == part) { found = c; break; }
-                if (found == null) return null;
-                t = found;
-            }
-            return t;
-        }
-
         public void SetSiblingIndex(int index)
         {
             if (m_Parent == null) return;
