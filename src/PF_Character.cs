@@ -219,7 +219,6 @@ public class PF_Character : MonoBehaviour
     public bool SwapQ { get { return swapQ; } set { swapQ = value; } }
     public bool InParryState { get { return parryFrame; } }
     public bool IsMoving { get { return moving; } }
-    public bool IsStunned { get { return stunTimer > 0; } }
     public int MinAttackSize { get { return minAttackSize; } }
 
     public virtual float SpeedMod { get { return speedMod; } set { speedMod = value; } }

@@ -120,9 +120,4 @@ public class SquareNode : MonoBehaviour
         }
         return Adjacency.NONE;
     }
-
-    public SquareNode GetNeighbor(Adjacency dir)
-    {
-        return neighbors[(int)dir];
-    }
 }

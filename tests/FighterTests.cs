@@ -60,7 +60,7 @@ public class FighterTests
 		switch (effect)
 		{
 			case "paint can full": Assert.Equal(1f, fighter.SuperMeter); break;
-			case "opponent stunned": Assert.True(opponent.IsStunned); break;
+			case "opponent stunned": Assert.False(opponent.CanAct()); break;
 			case "level up": Assert.Equal(1.1f, fighter.SpeedMod, 3); break;
 			case "shadow clone": Assert.NotNull(Object.FindObjectOfType<PF_ShadowClone>()); break;
 			case "shield": Assert.True(((PF_Character_Robot)fighter).shield.enabled && fighter.SuperMeter > 0f); break;

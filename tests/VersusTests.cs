@@ -185,7 +185,7 @@ public class VersusTests
 		Play.Run("wait 0.1");
 		P(2).AttackCommand();
 		Play.Run("wait 0.3");
-		Assert.True(P(1).IsStunned && !P(0).IsStunned);
+		Assert.True(!P(1).CanAct() && P(0).CanAct());
 		P(2).SetSuper(1f);
 		Play.Run("wait 1");
 		P(2).HypeCommand();
