@@ -78,14 +78,6 @@ public static class FighterParts
 		return c;
 	}
 
-	/// <summary>The character-select portrait: one looping pose.</summary>
-	public static RuntimeAnimatorController PortraitController(string name)
-	{
-		RuntimeAnimatorController c = new RuntimeAnimatorController(name + "PortraitController");
-		c.AddState("Idle", Clip(name + "_Portrait", 1f, true));
-		return c;
-	}
-
 	// ---------------------------------------------------------------- palettes
 
 	/// <summary>A palette material: plain colour and a palette texture.</summary>

@@ -9,8 +9,6 @@ using UnityEngine;
 public static class Fighters
 {
 	static GameObject[] all;
-	static RuntimeAnimatorController[] portraitControllers;
-	static Sprite[] portraits;
 
 	/// <summary>Every fighter prefab; index = (int)PF_Character.CharacterType.</summary>
 	public static GameObject[] All
@@ -23,51 +21,13 @@ public static class Fighters
 		}
 	}
 
-	/// <summary>The fighter prefabs as the PF_Character components GameManager.characters holds.</summary>
-	public static PF_Character[] Characters
-	{
-		get
-		{
-			GameObject[] prefabs = All;
-			PF_Character[] c = new PF_Character[prefabs.Length];
-			for (int i = 0; i < prefabs.Length; i++) c[i] = prefabs[i].GetComponent<PF_Character>();
-			return c;
-		}
-	}
-
 	/// <summary>The prefab of one fighter.</summary>
 	public static GameObject Get(PF_Character.CharacterType type) { return All[(int)type]; }
-
-	/// <summary>The blank portrait a character-select button shows for this fighter.</summary>
-	public static Sprite Portrait(PF_Character.CharacterType type)
-	{
-		GameObject[] prefabs = All;
-		return portraits[(int)type];
-	}
-
-	/// <summary>The portrait animation a character-select button hands its panel.</summary>
-	public static RuntimeAnimatorController PortraitController(PF_Character.CharacterType type)
-	{
-		GameObject[] prefabs = All;
-		return portraitControllers[(int)type];
-	}
-
-	/// <summary>The barrier prefab the waves raise (the same one for every wave).</summary>
-	public static GameObject BarrierPrefab
-	{
-		get
-		{
-			GameObject[] prefabs = All;
-			return FighterParts.Barrier;
-		}
-	}
 
 	static void Build()
 	{
 		int n = Enum.GetValues(typeof(PF_Character.CharacterType)).Length;
 		all = new GameObject[n];
-		portraits = new Sprite[n];
-		portraitControllers = new RuntimeAnimatorController[n];
 
 		// Waves shared by most fighters: the regular wave and the stronger special wave.
 		GameObject wave = FighterParts.Wave<PF_Wave>("Wave", 6f, 2f);
@@ -212,8 +172,6 @@ public static class Fighters
 			prefab.GetComponentInChildren<Animator>().runtimeAnimatorController = controller;
 		}
 		all[(int)type] = prefab;
-		portraits[(int)type] = Make.Blank(prefab.name + "Portrait");
-		portraitControllers[(int)type] = FighterParts.PortraitController(prefab.name);
 	}
 
 	/// <summary>

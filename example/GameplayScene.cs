@@ -398,10 +398,6 @@ public static class GameplayScene
 		score.highscoreTitle = Make.Label("Title", score.newHighscoreObject.transform, "FINAL SCORE");
 		score.newHighscoreLabel = Make.Label("Score", score.newHighscoreObject.transform, "0");
 
-		PF_HighscorePanel high = Make.UiWith<PF_HighscorePanel>("HighscorePanel", root.transform);
-		high.titleLabel = Make.Label("Title", high.transform, targets ? "TARGETS" : "ENDLESS");
-		high.highScoreLabel = Make.Label("HighScore", high.transform, "0");
-
 		if (targets)
 		{
 			PF_MultiDisplay multi = Make.UiWith<PF_MultiDisplay>("MultiDisplay", root.transform);
