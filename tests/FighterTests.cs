@@ -65,7 +65,7 @@ public class FighterTests
 				Play.Run("wait 1", "press X 8");
 				Assert.Equal(0f, fighter.SuperMeter);
 				break;
-			case "opponent stunned": Assert.True(opponent.IsStunned); break;
+			case "opponent stunned": Assert.False(opponent.CanAct()); break;
 			case "level up": Assert.Equal(1.1f, fighter.SpeedMod, 3); break;
 			case "shadow clone": Assert.NotNull(Object.FindObjectOfType<PF_ShadowClone>()); break;
 			case "shield": Assert.True(((PF_Character_Robot)fighter).shield.enabled && fighter.SuperMeter > 0f); break;
