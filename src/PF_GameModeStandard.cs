@@ -542,15 +542,9 @@ public class PF_GameModeStandard : PF_GameMode {
 			}
 			else {
 				// This branch handles a hit after time ran out with a tied line (sudden death), so
-				// any scoring hit decides the round. A line exactly at the start counts for team 0
-				// because the first test uses >=.
+				// any scoring hit decides the round for the team that scored it.
 				timeUp = false;
-				if (PF_GameplayManager.Playfield.LinePosition >= startingLinePos) {
-					TeamWinsRound(0);
-				}
-				else if (PF_GameplayManager.Playfield.LinePosition <= startingLinePos) {
-					TeamWinsRound(1);
-				}
+				TeamWinsRound(PF_GameplayManager.GetOppositePlayerIndex(target.Team.TeamSlot));
 			}
 
 			//Animation stuff

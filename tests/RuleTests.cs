@@ -156,9 +156,9 @@ public class RuleTests
 	}
 
 	[Fact]
-	public void TimeUpGivesTheRoundToTheBiggerSideOrSuddenDeathWhenLevel()
+	public void TimeUpGivesTheRoundToTheBiggerSideOrSuddenDeathToTheHitter()
 	{
-		Match("Versus", 2, () => GameManager.TransferData["RoundTimeLimit"] = 3);
+		Match("Versus", 2, () => { GameManager.TransferData["RoundTimeLimit"] = 3; GameManager.PlayerHandicapLeft = 1; });
 		Player2ToRow1();
 		Attack();
 		Assert.Equal(7, Line);
@@ -171,9 +171,14 @@ public class RuleTests
 		Until(() => PF_GameplayManager.State == PF_GameplayManager.GameState.PLAYING, 6);
 		Until(() => Play.Show().Contains("SUDDEN DEATH"), 4);
 		Assert.Equal(PF_GameplayManager.GameState.PLAYING, PF_GameplayManager.State);
+		// Player 1's shield holds the line at the start; player 2 scored, so takes the round.
 		Player2ToRow1();
-		Attack();
-		Until(() => Play.Show().Contains("Player 1 Wins!!"), 3);
+		Board("", ".........BBB");
+		Play.Run("press pad.Attack", "wait 0.2");
+		Until(NoWaves, 3);
+		Assert.Equal(6, Line);
+		Assert.Equal(PF_Character.State.VICTORY, P(1).curState);
+		Assert.Equal(PF_Character.State.DEFEAT, P(0).curState);
 		Play.NoExceptions();
 	}
 
