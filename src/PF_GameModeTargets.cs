@@ -176,6 +176,7 @@ public class PF_GameModeTargets : PF_GameMode
 
     public override void WrapupGame()
     {
+        PF_StatsManager.LogStatAdditive(PF_StatsManager.StatKey.GAME_DURATION, statTimer);
         PF_StatsManager.LogStatAdditive(
             PF_StatsManager.StatKey.TIME_IN_DANGERZONE,
             PF_GameplayManager.Teams[0].DangerTime, 0);

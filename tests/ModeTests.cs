@@ -79,7 +79,7 @@ public class ModeTests
 	}
 
 	[Fact]
-	public void TargetsScoresAHitTargetAndSavesANewHighScoreWhenTimeRunsOut()
+	public void TargetsScoresAHitTargetSavesANewHighScoreAndShowsTheGameTimeWhenTimeRunsOut()
 	{
 		Play.Start();
 		HandOver("Targets", PF_Character.CharacterType.PSYCHIC);
@@ -103,6 +103,7 @@ public class ModeTests
 		UntilState(PF_GameplayManager.GameState.POSTGAME, 5f);
 		Assert.Equal(Score(), PlayerPrefs.GetInt("HighScoreTARGETS"));
 		Assert.Contains("NEW HIGH SCORE!! / " + Score(), Play.Show());
+		VersusTests.Until(() => Play.Show().Contains("Game Time: 1:30"), 8);
 		Play.NoExceptions();
 	}
 
