@@ -302,9 +302,8 @@ public class PF_GameSetupPlayer : Photon.PunBehaviour{
         }else
         {
             PF_GameSetupUI.instance.AddName(s);
-            AudioManager.PlayOneShot2D(PF_SoundBank.instance.optionConfirmed, true);
-            panel.CloseKeyboard();
-            CurrentState = State.READY;
+            panel.profileSelector.ConfirmedName = s;
+            NameSelected(PF_GameSetupUI.ProfileNames.Count - 1);
         }
     }
 

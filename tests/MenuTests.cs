@@ -148,7 +148,7 @@ public class MenuTests
 	}
 
 	[Fact]
-	public void ATypedProfileNameIsSavedAndTakenFromTheOtherPlayer()
+	public void ATypedProfileNameIsSavedGoesToTheTyperAndIsTakenFromTheOtherPlayer()
 	{
 		Play.Start();
 		ChooseMode(0);
@@ -156,6 +156,9 @@ public class MenuTests
 		Run("press Tab", "press Return", "press Return", "press DownArrow 4", "press Return", "wait 0.2");
 		Assert.Equal(PF_GameSetupPlayer.State.READY, PF_GameSetupUI.instance.setupPlayers[0].CurrentState);
 		Assert.Contains("a", PF_GameSetupUI.ProfileNames);
+		Assert.Equal("a", GameManager.TransferData["PlayerName0"]);
+		Run("press Tab", "press DownArrow", "press Return", "wait 0.2");
+		Assert.Equal(PF_GameSetupPlayer.State.READY, PF_GameSetupUI.instance.setupPlayers[0].CurrentState);
 
 		Run("press pad.SwapPalette", "press pad.Down", "press pad.Submit", "wait 0.2");
 		Assert.Contains("TAKEN", Play.Show());
