@@ -130,10 +130,10 @@ public class ModeTests
 	}
 
 	[Fact]
-	public void IdleMainMenuStartsAComputerOnlyDemoThatAKeyEnds()
+	public void IdleMainMenuStartsAComputerOnlyDemoThatAPadButtonEnds()
 	{
 		Play.Start();
-		Play.Run("wait 9");
+		Play.Run("wait 9", "press pad.Info", "wait 9");
 		Assert.StartsWith("== PF_MainMenu", Play.Show());
 		Play.Run("wait 2");
 		string demo = Play.Show();
@@ -141,7 +141,7 @@ public class ModeTests
 		Assert.Contains("mode Versus", demo);
 		Assert.Equal(2, demo.Split('\n').Count(l => l.Contains(", computer)")));
 		Assert.Contains("DEMO - PRESS ANY KEY", demo);
-		Play.Run("press Space", "wait 0.5");
+		Play.Run("press pad.Submit", "wait 0.5");
 		Assert.StartsWith("== PF_MainMenu", Play.Show());
 		Play.NoExceptions();
 	}

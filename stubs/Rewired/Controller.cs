@@ -2,7 +2,7 @@
 // The keyboard's elements are the engine stand-in's keys (UnityEngine.Input, element id = the
 // KeyCode's value); a joystick's elements are its buttons 0..19, which the host holds and
 // releases through InputConfiguration.SetJoystickButton (the engine's KeyCode has no keys per
-// joystick).
+// joystick, only JoystickButton0.. for any joystick's).
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -123,11 +123,15 @@ namespace Rewired
 
         internal override string ElementName(int element) { return "Button " + element; }
 
-        /// <summary>Read from the next frame on, as the engine's keys are.</summary>
+        /// <summary>Read from the next frame on, as the engine's keys are. The engine also reads
+        /// button n as its key JoystickButtonN, held while any joystick holds button n, as Unity's
+        /// Input.anyKey counts it.</summary>
         internal void SetButton(int button, bool down)
         {
             Sync();
-            if (button >= 0 && button < ButtonCount) set[button] = down;
+            if (button < 0 || button >= ButtonCount) return;
+            set[button] = down;
+            HostLoop.SetKey(KeyCode.JoystickButton0 + button, InputConfiguration.joysticks.Exists(j => j.set[button]));
         }
 
         /// <summary>At the first look in a new frame, the buttons set since become this frame's

@@ -20,10 +20,10 @@ namespace UnityEngine
 
         public static bool GetMouseButtonDown(int button) { return GetKeyDown(KeyCode.Mouse0 + button); }
 
-        /// <summary>Any key or mouse button held this frame.</summary>
+        /// <summary>Any key, mouse or joystick button held this frame.</summary>
         public static bool anyKey { get { return !resetThisFrame && held.Count > 0; } }
 
-        /// <summary>Any key or mouse button pressed this frame.</summary>
+        /// <summary>Any key, mouse or joystick button pressed this frame.</summary>
         public static bool anyKeyDown
         {
             get
