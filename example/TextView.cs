@@ -67,12 +67,30 @@ public static class TextView
 			{
 				if (player.isActiveAndEnabled) sb.Append("  ").Append(go.name).Append(": ").Append(player.CurrentState).Append('\n');
 			}
+			foreach (PF_CharacterSelectPanel panel in go.GetComponents<PF_CharacterSelectPanel>())
+			{
+				if (panel.characterPortrait.gameObject.activeInHierarchy)
+					sb.Append("  ").Append(go.name).Append(" palette: ").Append(PaletteName(panel.characterPortrait.material)).Append('\n');
+			}
 			foreach (PF_CharacterSelectCursor cursor in go.GetComponents<PF_CharacterSelectCursor>())
 			{
 				if (cursor.isActiveAndEnabled && cursor.MyNode != null)
 					sb.Append("  ").Append(go.name).Append(" on ").Append(Label(cursor.MyNode)).Append('\n');
 			}
 		}
+	}
+
+	/// <summary>The name of the fighter palette whose material a character-select portrait shows.</summary>
+	static string PaletteName(Material material)
+	{
+		foreach (PF_Character fighter in Fighters.Characters)
+		{
+			foreach (PF_CharacterPalette palette in fighter.palettes)
+			{
+				if (palette.material == material) return palette.displayName;
+			}
+		}
+		return "?";
 	}
 
 	/// <summary>Grid menus keep their choice in a SquareNode field (selectedNode) rather than in curSelection.</summary>

@@ -430,7 +430,8 @@ public class PF_GameSetupUI : MenuBase
     }
 
     /// <summary>
-    /// Steps to the next palette of the fighter under the cursor, wrapping round.
+    /// Steps to the next palette of the fighter under the cursor that the level has unlocked,
+    /// wrapping round.
     /// </summary>
     public void SwapPalette(int cursorSlot)
     {
@@ -438,7 +439,8 @@ public class PF_GameSetupUI : MenuBase
         if (button == null || !button.Available || button.character == null)
             return;
 
-        palettes[cursorSlot] = (palettes[cursorSlot] + 1) % button.character.palettes.Length;
+        do palettes[cursorSlot] = (palettes[cursorSlot] + 1) % button.character.palettes.Length;
+        while (!PF_UnlockManager.IsPaletteUnlocked(button.character, palettes[cursorSlot]));
         ShowPalette(cursorSlot, button.character);
 
         AudioManager.PlayOneShot2D(moveCursorSound, true);

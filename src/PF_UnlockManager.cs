@@ -62,6 +62,15 @@ public static class PF_UnlockManager {
 	}
 
 	/// <summary>
+	/// Whether a fighter's palette is open at the current level: a free one, or one that the unlock
+	/// order has reached.
+	/// </summary>
+	public static bool IsPaletteUnlocked (PF_Character character, int palette) {
+		int order = GetUnlockOrder().IndexOf(new KeyValuePair<PF_Character, int>(character, palette));
+		return palette < FREE_PALETTES || (order >= 0 && order < GetLevel());
+	}
+
+	/// <summary>
 	/// The locked palettes (fighter prefab and palette index) in the order levels unlock them, taken
 	/// from GameManager.characters. The stage's own character and the test character have none to
 	/// unlock.

@@ -107,6 +107,18 @@ public class MenuTests
 	}
 
 	[Fact]
+	public void SwapPaletteStepsOnlyThroughThePalettesTheLevelHasUnlocked()
+	{
+		Play.Start();
+		ChooseMode(0);
+		Run("press Return", "press RightArrow 4", "press Tab 2");
+		Assert.Contains("Player1Panel palette: Classic", Play.Show());
+		PlayerPrefs.SetInt("XP", PF_UnlockManager.GetXPForLevel(4));
+		Run("press Tab 2");
+		Assert.Contains("Player1Panel palette: Oro", Play.Show());
+	}
+
+	[Fact]
 	public void InfoSwitchesACompactPanelBetweenPortraitAndDetails()
 	{
 		Play.Start();
