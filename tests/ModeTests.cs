@@ -79,7 +79,7 @@ public class ModeTests
 	}
 
 	[Fact]
-	public void TargetsScoresAHitTargetAndSavesANewHighScoreWhenTimeRunsOut()
+	public void TargetsScoresAHitTargetSavesANewHighScoreAndShowsTheGameTimeWhenTimeRunsOut()
 	{
 		Play.Start();
 		HandOver("Targets", PF_Character.CharacterType.PSYCHIC);
@@ -103,6 +103,7 @@ public class ModeTests
 		UntilState(PF_GameplayManager.GameState.POSTGAME, 5f);
 		Assert.Equal(Score(), PlayerPrefs.GetInt("HighScoreTARGETS"));
 		Assert.Contains("NEW HIGH SCORE!! / " + Score(), Play.Show());
+		VersusTests.Until(() => Play.Show().Contains("Game Time: 1:30"), 8);
 		Play.NoExceptions();
 	}
 
@@ -129,10 +130,10 @@ public class ModeTests
 	}
 
 	[Fact]
-	public void IdleMainMenuStartsAComputerOnlyDemoThatAKeyEnds()
+	public void IdleMainMenuStartsAComputerOnlyDemoThatAPadButtonEnds()
 	{
 		Play.Start();
-		Play.Run("wait 9");
+		Play.Run("wait 9", "press pad.Info", "wait 9");
 		Assert.StartsWith("== PF_MainMenu", Play.Show());
 		Play.Run("wait 2");
 		string demo = Play.Show();
@@ -140,7 +141,7 @@ public class ModeTests
 		Assert.Contains("mode Versus", demo);
 		Assert.Equal(2, demo.Split('\n').Count(l => l.Contains(", computer)")));
 		Assert.Contains("DEMO - PRESS ANY KEY", demo);
-		Play.Run("press Space", "wait 0.5");
+		Play.Run("press pad.Submit", "wait 0.5");
 		Assert.StartsWith("== PF_MainMenu", Play.Show());
 		Play.NoExceptions();
 	}
