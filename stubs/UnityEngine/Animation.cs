@@ -8,7 +8,6 @@ using System.Collections.Generic;
 namespace UnityEngine
 {
     public enum WrapMode { Default = 0, Once = 1, Clamp = 1, Loop = 2, PingPong = 4, ClampForever = 8 }
-    public enum AnimatorUpdateMode { Normal = 0, AnimatePhysics = 1, UnscaledTime = 2 }
 
     public sealed class AnimationEvent
     {
@@ -113,30 +112,27 @@ namespace UnityEngine
     {
         public string name;
         public AnimationClip clip;
-        public float speed = 1f;
         /// <summary>State entered when a non-looping clip ends (null: stay on the last frame).</summary>
         public string next;
         public readonly List<StateMachineBehaviour> behaviours = new List<StateMachineBehaviour>();
     }
 
-    /// <summary>Host data: a transition taken when all its conditions hold (and, if atEnd, once the clip has ended).</summary>
+    /// <summary>Host data: a transition taken when all its conditions hold.</summary>
     public sealed class AnimatorTransitionData
     {
-        public enum Mode { If, IfNot, Greater, Less, Equals, NotEqual }
-        public struct Condition { public string parameter; public Mode mode; public float threshold; }
+        public struct Condition { public string parameter; public bool not; }
 
         /// <summary>Source state; null means any state.</summary>
         public string from;
         public string to;
-        public bool atEnd;
         public readonly List<Condition> conditions = new List<Condition>();
 
         /// <summary>Needs the trigger (or a true bool) of that name; a trigger is used up by the transition.</summary>
-        public AnimatorTransitionData When(string parameter) { return When(parameter, Mode.If, 0f); }
-        public AnimatorTransitionData WhenNot(string parameter) { return When(parameter, Mode.IfNot, 0f); }
-        public AnimatorTransitionData When(string parameter, Mode mode, float threshold)
+        public AnimatorTransitionData When(string parameter) { return When(parameter, false); }
+        public AnimatorTransitionData WhenNot(string parameter) { return When(parameter, true); }
+        AnimatorTransitionData When(string parameter, bool not)
         {
-            conditions.Add(new Condition { parameter = parameter, mode = mode, threshold = threshold });
+            conditions.Add(new Condition { parameter = parameter, not = not });
             return this;
         }
     }
@@ -183,9 +179,6 @@ namespace UnityEngine
         float m_Time;
         bool m_JustEntered;
 
-        public float speed = 1f;
-        public AnimatorUpdateMode updateMode;
-
         public RuntimeAnimatorController runtimeAnimatorController
         {
             get { return m_Controller; }
@@ -224,28 +217,18 @@ namespace UnityEngine
         bool Holds(AnimatorTransitionData.Condition c)
         {
             float v;
-            bool has = m_Values.TryGetValue(c.parameter, out v);
-            switch (c.mode)
-            {
-                case AnimatorTransitionData.Mode.If: return m_Triggers.Contains(c.parameter) || (has && v != 0f);
-                case AnimatorTransitionData.Mode.IfNot: return !m_Triggers.Contains(c.parameter) && (!has || v == 0f);
-                case AnimatorTransitionData.Mode.Greater: return v > c.threshold;
-                case AnimatorTransitionData.Mode.Less: return v < c.threshold;
-                case AnimatorTransitionData.Mode.Equals: return v == c.threshold;
-                case AnimatorTransitionData.Mode.NotEqual: return v != c.threshold;
-            }
-            return false;
+            bool set = m_Triggers.Contains(c.parameter) || (m_Values.TryGetValue(c.parameter, out v) && v != 0f);
+            return set != c.not;
         }
 
         /// <summary>Takes the first transition whose conditions hold: any-state ones first, as Unity.</summary>
-        bool TryTransition(bool ended)
+        bool TryTransition()
         {
             foreach (bool anyState in new[] { true, false })
                 foreach (AnimatorTransitionData t in m_Controller.transitions)
                 {
                     if (anyState != (t.from == null)) continue;
                     if (!anyState && t.from != m_State) continue;
-                    if (t.atEnd && !ended) continue;
                     bool usesTrigger = false, ok = true;
                     foreach (AnimatorTransitionData.Condition c in t.conditions)
                     {
@@ -272,15 +255,14 @@ namespace UnityEngine
             if (s == null) return;
             float len = s.clip != null ? s.clip.length : 0f;
             bool loop = s.clip != null && s.clip.isLooping;
-            if (TryTransition(!loop && m_Time >= len))
+            if (TryTransition())
             {
                 s = m_Controller.GetState(m_State);
                 if (s == null) return;
                 len = s.clip != null ? s.clip.length : 0f;
                 loop = s.clip != null && s.clip.isLooping;
             }
-            float dt = (updateMode == AnimatorUpdateMode.UnscaledTime ? Time.unscaledDeltaTime : Time.deltaTime) * speed * s.speed;
-            float from = m_Time, to = m_Time + dt;
+            float from = m_Time, to = m_Time + Time.deltaTime;
             bool entered = m_JustEntered;
             m_JustEntered = false;
             m_Time = to;
@@ -292,15 +274,8 @@ namespace UnityEngine
                 try { b.OnStateUpdate(this, new AnimatorStateInfo(len > 0f ? m_Time / len : 1f), 0); }
                 catch (System.Exception ex) { Engine.Report(ex); }
             }
-            if (!loop && m_Time >= len && s.next != null && !HasAtEndTransition(state)) Enter(s.next);
-            else if (!loop && m_Time >= len) TryTransition(true);
-        }
-
-        bool HasAtEndTransition(string state)
-        {
-            foreach (AnimatorTransitionData t in m_Controller.transitions)
-                if (t.from == state && t.atEnd) return true;
-            return false;
+            if (!loop && m_Time >= len && s.next != null) Enter(s.next);
+            else if (!loop && m_Time >= len) TryTransition();
         }
     }
 
