@@ -336,6 +336,10 @@ public class PF_GameModeTargets : PF_GameMode
 
             // Removed so wrap-up does not fade a target already hit.
             activeWaves.Remove(wave);
+            PF_StatsManager.LogStatAdditive(
+                PF_StatsManager.StatKey.HITS_SCORED,
+                1,
+                -1);
         }
     }
     #endregion CALLBACK_METHODS

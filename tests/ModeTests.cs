@@ -84,6 +84,8 @@ public class ModeTests
 		Play.Start();
 		HandOver("Targets", PF_Character.CharacterType.PSYCHIC);
 		UntilState(PF_GameplayManager.GameState.PLAYING, 6f);
+		// Each target hit shows its popup for 0.75 s, so looking every 0.25 s counts them all.
+		System.Collections.Generic.HashSet<GameObject> hits = new System.Collections.Generic.HashSet<GameObject>();
 		// Targets come in a random order: points within the first five sets.
 		for (int i = 0; i < 60 && Score() == 0; i++)
 		{
@@ -96,7 +98,12 @@ public class ModeTests
 			PaintRedRow(target.yCoord);
 			int y = PF_GameplayManager.Players[0].CurCell.yCoord;
 			MoveTo(target.yCoord > y ? "UpArrow" : "DownArrow", Mathf.Abs(target.yCoord - y));
-			Play.Run("press Z", "wait 3.5");
+			Play.Run("press Z");
+			for (int t = 0; t < 14; t++)
+			{
+				Play.Run("wait 0.25");
+				hits.UnionWith(Object.FindObjectsOfType<TimedActivation>().Where(a => a.name.StartsWith("TargetHitPopup")).Select(a => a.gameObject));
+			}
 		}
 		Assert.True(Score() >= 100, Play.Show());
 		for (int i = 0; i < 475; i++) HostLoop.RunFrame(0.2f);
@@ -104,6 +111,8 @@ public class ModeTests
 		Assert.Equal(Score(), PlayerPrefs.GetInt("HighScoreTARGETS"));
 		Assert.Contains("NEW HIGH SCORE!! / " + Score(), Play.Show());
 		VersusTests.Until(() => Play.Show().Contains("Game Time: 1:30"), 8);
+		Assert.NotEmpty(hits);
+		Assert.Contains("Hits Scored: " + hits.Count, Play.Show());
 		Play.NoExceptions();
 	}
 
