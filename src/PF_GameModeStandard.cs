@@ -728,12 +728,12 @@ public class PF_GameModeStandard : PF_GameMode {
 		if (!timeUp) {
 			timeUp = true;
 
-			//The time is up! If the playfield is over the starting line, grant player 1 a win. If its under, grant player 2 a win
+			//The time is up! If the playfield is over the starting line, grant player 1 a win. If its under, grant player 2 a win (the other way round when inverted, as for a hit)
 			if (PF_GameplayManager.Playfield.LinePosition > startingLinePos) {
-				TeamWinsRound(0);
+				TeamWinsRound(GameManager.Inverted ? 1 : 0);
 			}
 			else if (PF_GameplayManager.Playfield.LinePosition < startingLinePos) {
-				TeamWinsRound(1);
+				TeamWinsRound(GameManager.Inverted ? 0 : 1);
 			}
 			else {
 				EnterSuddenDeath();

@@ -189,6 +189,19 @@ public class RuleTests
 	}
 
 	[Fact]
+	public void InvertedTimeUpGivesTheRoundToTheHitter()
+	{
+		Match("Versus", 2, () => { GameManager.Inverted = true; GameManager.TransferData["RoundTimeLimit"] = 3; });
+		Player2ToRow1();
+		Attack();
+		Assert.Equal(5, Line);
+		Until(() => PF_GameplayManager.State != PF_GameplayManager.GameState.PLAYING, 2);
+		Assert.Equal(PF_Character.State.VICTORY, P(0).curState);
+		Assert.Equal(PF_Character.State.DEFEAT, P(1).curState);
+		Play.NoExceptions();
+	}
+
+	[Fact]
 	public void LeavingTheDangerZoneGivesASecondWindThatShieldsFromHits()
 	{
 		Match("Versus", 2);
