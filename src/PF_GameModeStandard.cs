@@ -224,15 +224,14 @@ public class PF_GameModeStandard : PF_GameMode {
 		} else {
 			curLevel = 0;
 		}
-		// levelTimer is set here from the previous round's curLevel and maxLevel, before
-		// StartingSpeed and MaxSpeed are read below, so the max-level check uses the old values.
-		levelTimer = (maxLevel == curLevel) ? 0.0f : timePerSpeedLevel;
 
 		if (GameManager.TransferData.ContainsKey("MaxSpeed")) {
 			maxLevel = (int)GameManager.TransferData["MaxSpeed"];
 		} else {
 			maxLevel = 10;
 		}
+		// levelTimer is set once this round's curLevel and maxLevel are read.
+		levelTimer = (maxLevel == curLevel) ? 0.0f : timePerSpeedLevel;
 
         PF_UI.UpdateLevelFill((maxLevel == curLevel) ? 1.0f : 0.0f);
         PF_UI.UpdateLevelLabel(curLevel);
@@ -266,9 +265,6 @@ public class PF_GameModeStandard : PF_GameMode {
 		SetupHandicap();
 
 		PF_UI.UpdateRoundLabel(roundNumber);
-		// Same order as PrepareRound: this check runs before curLevel and maxLevel are reloaded
-		// from TransferData, so it sees the previous round's values.
-		levelTimer = (maxLevel == curLevel) ? 0.0f : timePerSpeedLevel;
 
 		if (GameManager.TransferData.ContainsKey("StartingSpeed")) {
 			curLevel = (int)GameManager.TransferData["StartingSpeed"];
@@ -283,6 +279,8 @@ public class PF_GameModeStandard : PF_GameMode {
 		else {
 			maxLevel = 10;
 		}
+		// Same as PrepareRound: set once this round's curLevel and maxLevel are read.
+		levelTimer = (maxLevel == curLevel) ? 0.0f : timePerSpeedLevel;
 
 		PF_UI.UpdateLevelFill((maxLevel == curLevel) ? 1.0f : 0.0f);
 		PF_UI.UpdateLevelLabel(curLevel);

@@ -248,6 +248,8 @@ public class RuleTests
 	[Fact]
 	public void SpeedLevelsStartAtTheRuleAndRiseWithHitsUpToTheMaximum()
 	{
+		Match("Versus", 2, () => { GameManager.TransferData["StartingSpeed"] = 10; GameManager.TransferData["MaxSpeed"] = 12; });
+		Assert.Equal(10, Mode.CurLevel);
 		Match("Versus", 2, () => { GameManager.TransferData["StartingSpeed"] = 1; GameManager.TransferData["MaxSpeed"] = 2; });
 		Assert.Equal(1, Mode.CurLevel);
 		Assert.Equal(1f + Mode.speedModPerLevel, P(0).SpeedMod, 4);
