@@ -665,12 +665,23 @@ public class PF_GameModeSurvival : PF_GameMode
             else
             {
                 // Danger begins exactly one space short of the loss position and is only entered
-                // when the line lands there.
+                // when the line lands there; a hit that moves the line back away leaves it.
                 if (PF_GameplayManager.Playfield.LinePosition == (startingLinePos - hitsToWin + 1))
                 {
                     PF_GameplayManager.Teams[0].EnterDangerZone();
                     PF_UI.EnableWarning(0, true);
                     scoreDisplay.ShowMulti(2, "DANGER");
+                }
+                else if (PF_GameplayManager.Teams[0].InDanger)
+                {
+                    // The time spent in danger is logged before ExitDangerZone clears it.
+                    PF_StatsManager.LogStatAdditive(
+                        PF_StatsManager.StatKey.TIME_IN_DANGERZONE,
+                        PF_GameplayManager.Teams[0].DangerTime,
+                        0);
+                    PF_GameplayManager.Teams[0].ExitDangerZone();
+                    PF_UI.EnableWarning(0, false);
+                    scoreDisplay.multiDisplayGroup.SetActive(false);
                 }
 
                 PF_EnvironmentManager.instance.SetLinePosition(

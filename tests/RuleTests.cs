@@ -228,6 +228,26 @@ public class RuleTests
 	}
 
 	[Fact]
+	public void EndlessLeavesTheDangerZoneWhenThePlayerHitsTheLineBack()
+	{
+		Match("Endless", 1);
+		PF_Team team = PF_GameplayManager.Teams[0];
+		Until(() => team.InDanger, 30);
+		Assert.Contains("DANGER", Play.Show());
+		Until(() => P(0).curState == PF_Character.State.STANDING && P(1).curState == PF_Character.State.STANDING, 5);
+		int row = P(1).CurCell.yCoord;
+		for (int y = P(0).CurCell.yCoord; y != row; y += y < row ? 1 : -1) Play.Run(y < row ? "press UpArrow" : "press DownArrow", "wait 0.3");
+		Board(Enumerable.Repeat("", row).Concat(new[] { "BBB" }).ToArray());
+		Play.Run("press Z");
+		Until(() => Line == 5, 3);
+		Assert.False(team.InDanger);
+		Assert.Equal(0f, team.DangerTime);
+		Assert.True(PF_StatsManager.GetStat<float>(PF_StatsManager.StatKey.TIME_IN_DANGERZONE, 0) > 0);
+		Assert.DoesNotContain("DANGER", Play.Show());
+		Play.NoExceptions();
+	}
+
+	[Fact]
 	public void AHandicapShieldTakesTheFirstHitInsteadOfTheLine()
 	{
 		Match("Versus", 2, () => GameManager.PlayerHandicapRight = 1);
