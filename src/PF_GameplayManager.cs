@@ -303,10 +303,10 @@ public class PF_GameplayManager : Photon.PunBehaviour {
 		} else if (State == GameState.PLAYING) {
 			// Reset every frame; BlockFallStop calls raise it again for each falling block.
 			blockFallStop = 0;
-			for(int i = 0; i < waveList.Count; i++){
+			for(int i = waveList.Count - 1; i >= 0; i--){
 				// A wave shrunk below about half scale that is not crashing gets removed.
-				// DestroyWave may change waveList, so destruction runs in its own pass before the
-				// update pass.
+				// DestroyWave takes it out of waveList, so this pass runs backwards, on its own
+				// before the update pass.
 				if(waveList[i].meshRoot.localScale.x < .49f && waveList[i].CrashingWave == null){
 					waveList[i].DestroyWave(false, true);
 				}
@@ -433,9 +433,9 @@ public class PF_GameplayManager : Photon.PunBehaviour {
 	public static void CharacterHit(PF_Character target, PF_Character attacker){
 		if (State == GameState.PLAYING) {
 			bool actuallyHit = Mode.CharacterHit (target, attacker);
-			// The explosion, mercy invulnerability and camera pulse happen only when the target's
-			// team SecondWindTimer is zero or below, no matter what Mode.CharacterHit returned.
-			if(target.Team.SecondWindTimer <= 0){
+			// The explosion, mercy invulnerability and camera pulse happen only for a hit the mode
+			// counted, while the target's team SecondWindTimer is zero or below.
+			if(actuallyHit && target.Team.SecondWindTimer <= 0){
 				GameObject explosionTrigger = Instantiate (instance.explosionTriggerPrefab, target.transform.position, Quaternion.identity);
 				// The layer marks which side the explosion belongs to; the trigger uses it to pick
 				// which barriers to crush.
