@@ -64,7 +64,7 @@ public class PF_CameraController : MonoBehaviour {
 		if(pause > 0f)
 			fieldOfViewSequence.AppendInterval(pause);
 		if(outTime > 0f)
-			fieldOfViewSequence.Append(myCamera.DOFieldOfView (fieldOfView, outTime)).SetDelay(pause);
+			fieldOfViewSequence.Append(myCamera.DOFieldOfView (fieldOfView, outTime));
 		fieldOfViewSequence.Play ();
 	}
 }//end of class

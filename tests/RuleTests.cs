@@ -273,7 +273,9 @@ public class RuleTests
 		Assert.Contains("READY", Play.Show());
 		P(0).superDuration = 3f;
 		Until(() => P(0).curState == PF_Character.State.STANDING, 1);
+		float wide = Camera.main.fieldOfView;
 		Play.Run("press V");
+		Assert.True(Camera.main.fieldOfView < wide, "the hype zoom starts at once");
 		Until(() => P(0).IsHype, 1);
 		Assert.Equal(1, Stat(PF_StatsManager.StatKey.HYPE_ACTIVATED, 0));
 		Until(() => P(0).curState == PF_Character.State.STANDING, 1);
