@@ -129,7 +129,9 @@ public class PF_Block : MonoBehaviour {
 			} else {
 				PF_Cell distCell     = PF_GameplayManager.Playfield.GetCell(transform.position);
 				
-				SetCell(distCell);
+				// Outside the playfield there is no cell to take; the block keeps its last one.
+				if(distCell)
+					SetCell(distCell);
 				
 				var dist = transform.position.z - cell.transform.position.z;
 				
@@ -486,7 +488,7 @@ public class PF_Block : MonoBehaviour {
 			outlines[i].SetActive(val);
 			
 			Renderer r = outlines[i].GetComponent<Renderer>();
-			if(r.material != null)
+			if(r.sharedMaterial != null)
 				r.material = outlineMats[(int)blockColor];
 		}
 	}
@@ -498,7 +500,7 @@ public class PF_Block : MonoBehaviour {
 			outlines[i].SetActive(true);
 			
 			Renderer r = outlines[i].GetComponent<Renderer>();
-			if(r.material != null)
+			if(r.sharedMaterial != null)
 				r.material = outlineMats[(int)blockColor];
 		}
 	}
