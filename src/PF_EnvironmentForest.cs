@@ -76,7 +76,11 @@ public class PF_EnvironmentForest : PF_Environment
     {
         base.RoundEnd();
 
-        StopWind();
+        // Only a blowing wind has wave speeds to restore; otherwise a pending gust's fade is dropped.
+        if (windBlowing)
+            StopWind();
+        else
+            transition = false;
         StopWindEffect();
     }
 
@@ -112,7 +116,9 @@ public class PF_EnvironmentForest : PF_Environment
 
     void StartWind()
     {
-        environmentAudio.Play();
+        // The loop is already playing from Start; it is started only if it has stopped.
+        if (!environmentAudio.isPlaying)
+            environmentAudio.Play();
 
         windTimer = Random.Range(windDurationMin, windDurationMax);
 
