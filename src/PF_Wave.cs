@@ -556,10 +556,16 @@ public class PF_Wave : SquareNode {
 
     /// <summary>
     /// Walks back toward the owner one cell at a time past full barriers, until it finds an empty
-    /// cell or one whose barrier can still grow.
+    /// cell or one whose barrier can still grow. Past the field's edge the wave is destroyed with no
+    /// barrier.
     /// </summary>
     void CreateBarrierRecursor(PF_Cell c)
     {
+        if (c == null)
+        {
+            DestroyWave(false, false);
+            return;
+        }
         if (c.curBarrier == null)
         {
             if (direction == Direction.RIGHT)
@@ -594,7 +600,7 @@ public class PF_Wave : SquareNode {
         }
         else
         {
-            // GetCell can return null past the field's edge, which this recursion does not check.
+            // GetCell returns null past the field's edge, which the next call checks.
             CreateBarrierRecursor(PF_GameplayManager.Playfield.GetCell(c.xCoord - (int)direction, c.yCoord));
         }
     }
