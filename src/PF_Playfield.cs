@@ -98,7 +98,7 @@ public class PF_Playfield : MonoBehaviour
 	public GameObject[] secondWindBanner;
 	public GameObject[] suddenDeathTape;
 	Renderer[][] secondWindBannerRenderers;
-	float secondWindSplit;
+	float[] secondWindSplit = new float[2];
 	float secondWindSplitSpeed = 2.0f;
 	Image[] secondWindFill;
 
@@ -882,26 +882,25 @@ public class PF_Playfield : MonoBehaviour
 	/// </summary>
 	public static void EnableSecondWindBanner (int index)
 	{
-		// The split resets to 0 and rises at 2 per second, so the reveal takes about half a
+		// The side's split resets to 0 and rises at 2 per second, so the reveal takes about half a
 		// second. The fill image is shown once the split reaches 1.
-		instance.secondWindSplit = 0;
+		instance.secondWindSplit [index] = 0;
 		instance.secondWindBanner [index].SetActive (true);
 		instance.secondWindFill[index].gameObject.SetActive (false);
 		for (int i = 0; i < instance.secondWindBannerRenderers [index].Length; i++) {
-			instance.secondWindBannerRenderers [index] [i].material.SetFloat ("_Split", instance.secondWindSplit);
+			instance.secondWindBannerRenderers [index] [i].material.SetFloat ("_Split", instance.secondWindSplit [index]);
 		}
 		instance.StartCoroutine (instance.UpdateSecondWindSplit (index));
 	}
 
 	public IEnumerator UpdateSecondWindSplit (int index)
 	{
-		while (secondWindSplit < 1) {
-			secondWindSplit += Time.deltaTime * secondWindSplitSpeed;
+		while (secondWindSplit [index] < 1) {
+			secondWindSplit [index] += Time.deltaTime * secondWindSplitSpeed;
 			for (int i = 0; i < secondWindBannerRenderers[index].Length; i++) {
-				secondWindBannerRenderers [index] [i].material.SetFloat ("_Split", secondWindSplit);
+				secondWindBannerRenderers [index] [i].material.SetFloat ("_Split", secondWindSplit [index]);
 			}
-			// Only one split value is shared by both sides. Two banners started together advance
-			// it twice per frame.
+			// Each side has its own split, so two banners started together reveal at their own pace.
 			yield return new WaitForEndOfFrame ();
 		}
 		instance.secondWindFill[index].gameObject.SetActive (true);
