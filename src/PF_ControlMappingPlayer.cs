@@ -99,8 +99,9 @@ public class PF_ControlMappingPlayer : MonoBehaviour {
 			DeselectCurrentName ();
 			parentMenu.PlayerStoppedMapping (player);
 		}
-		else
+		if (s == DisplayState.MAP_INPUT)
 		{
+			// Mapping takes this player off the hold-back button until they are back at the start.
 			parentMenu.PlayerStartedMapping (player);
 		}
 	}

@@ -75,6 +75,10 @@ public class SettingsTests
 		PF_ControlMappingMenu.instance.mappers[0].SubmitName("b");
 		Run("wait 0.2");
 		Assert.Contains("SWAP BLOCKS / X", Play.Show());
+
+		// Holding Back while remapping steps back to the profile list and doesn't leave the menu.
+		Run("hold Escape 1.2", "wait 0.2");
+		Assert.Contains("[PF_ProfileSelectionUI]", Play.Show());
 	}
 
 	[Fact]
