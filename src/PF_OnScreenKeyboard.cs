@@ -238,9 +238,13 @@ public class PF_OnScreenKeyboard : MenuBase
 
             case OnscreenKey.KeyType.SPACE:
                 // A space is appended whole and moves inputIndex past it, so it is never cycled.
-                displayText.text += " ";
-                inputIndex++;
-                UpdateCharacterLimitText();
+                // Like a letter, it is ignored at the limit.
+                if (displayText.text.Length < characterLimit)
+                {
+                    displayText.text += " ";
+                    inputIndex++;
+                    UpdateCharacterLimitText();
+                }
                 break;
 
             case OnscreenKey.KeyType.BACKSPACE:

@@ -52,10 +52,15 @@ public class PF_OptionsMenu : MenuBase {
                 // Keeps only resolutions whose width/height matches a supported aspect ratio, e.g.
                 // 1920x1080 gives 1.777…, which matches 16/9. Mathf.Approximately is used because
                 // exact float equality can fail. The break stops one resolution from being added
-                // twice when several ratios match.
+                // twice when several ratios match, and a size the display offers at several
+                // refresh rates is listed once.
                 if(Mathf.Approximately(((float)Screen.resolutions[i].width / (float)Screen.resolutions[i].height), GameManager.SupportedAspectRatios[j].x / GameManager.SupportedAspectRatios[j].y))
                 {
-                    resolutionsList.Add(Screen.resolutions[i]);
+                    Resolution r = Screen.resolutions[i];
+                    if (!resolutionsList.Exists(x => x.width == r.width && x.height == r.height))
+                    {
+                        resolutionsList.Add(r);
+                    }
                     break;
                 }
             }
