@@ -62,10 +62,12 @@ public class PF_EndGameStatsUI : MonoBehaviour
     {
         if (playerKeys != null)
         {
-            // Players and CurrentRound.playerStats are indexed by each slot, so both need at least
-            // playerStats.Length entries.
+            // Players and CurrentRound.playerStats are indexed by each slot. Slots past the players,
+            // or with no player, are hidden by Show and set up for no one.
             for (int i = 0; i < playerStats.Length; i++)
             {
+                if (i >= PF_GameplayManager.Players.Length || PF_GameplayManager.Players[i] == null)
+                    continue;
                 playerStats[i].Setup(PF_GameplayManager.Players[i],
                     PF_StatsManager.CurrentRound.playerStats[i],
                     playerKeys);
@@ -91,9 +93,9 @@ public class PF_EndGameStatsUI : MonoBehaviour
         bool statusesDecided = true;
         for (int i = 0; i < playerStats.Length; i++)
         {
-            // AI players never block the decision. With no humans, it resolves on the first
-            // callback.
-            if (!playerStats[i].MyPlayer.IsHuman)
+            // AI players and slots with no player never block the decision. With no humans, it
+            // resolves on the first callback.
+            if (playerStats[i].MyPlayer == null || !playerStats[i].MyPlayer.IsHuman)
                 continue;
 
             if (playerStats[i].Status == PlayerStatus.WAITING)
