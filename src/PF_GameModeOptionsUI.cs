@@ -417,6 +417,7 @@ public class PF_GameModeOptionsUI : MenuBase
 
         optionValueDisplay[(int)MenuOptions.BOARD_WIDTH].UpdateValue(boardWidthValues[BoardWidth].ToString());
         optionValueDisplay[(int)MenuOptions.BOARD_HEIGHT].UpdateValue(BoardHeight.ToString());
+        optionValueDisplay[(int)MenuOptions.BOARD_HEIGHT].UpdateArrows(BoardHeight > BOARD_HEIGHT_MIN, BoardHeight < BOARD_HEIGHT_MAX);
 
         optionValueDisplay[(int)MenuOptions.PLAYER_1_HANDICAP].UpdateValue(Player1Handicap.ToString());
         optionValueDisplay[(int)MenuOptions.PLAYER_2_HANDICAP].UpdateValue(Player2Handicap.ToString());
@@ -450,13 +451,14 @@ public class PF_GameModeOptionsUI : MenuBase
     private void UpdateHitsToWinLimit()
     {
         // Derived from the real width: 10 gives 4, 12 gives 5, 14 gives 6. HitsToWin is lowered to
-        // fit when the board shrinks.
+        // fit when the board shrinks, and the handicaps are cut down with it.
         currentMaxHits = ((boardWidthValues[BoardWidth] / 2) - 1);
 
         if (HitsToWin > currentMaxHits)
         {
             HitsToWin = currentMaxHits;
             optionValueDisplay[(int)MenuOptions.HITS_TO_WIN].UpdateValue(currentMaxHits.ToString());
+            UpdateHandicapLimits();
         }
 
         optionValueDisplay[(int)MenuOptions.HITS_TO_WIN].UpdateArrows(HitsToWin > 1, HitsToWin < currentMaxHits);

@@ -270,9 +270,12 @@ public class MenuTests
 		// Hits to win fit the board width; handicaps fit the hits to win.
 		Run("press DownArrow 4", "press RightArrow 3");
 		Assert.Equal("5", Rule(PF_GameModeOptionsUI.MenuOptions.HITS_TO_WIN));
-		Run("press DownArrow", "press LeftArrow 2");
+		Run("press UpArrow 2", "press RightArrow 6");
+		Assert.Equal("5", Rule(PF_GameModeOptionsUI.MenuOptions.PLAYER_1_HANDICAP));
+		Run("press DownArrow 3", "press LeftArrow 2");
 		Assert.Equal("10", Rule(PF_GameModeOptionsUI.MenuOptions.BOARD_WIDTH));
 		Assert.Equal("4", Rule(PF_GameModeOptionsUI.MenuOptions.HITS_TO_WIN));
+		Assert.Equal("4", Rule(PF_GameModeOptionsUI.MenuOptions.PLAYER_1_HANDICAP));
 		Run("press UpArrow 3", "press RightArrow 6");
 		Assert.Equal("4", Rule(PF_GameModeOptionsUI.MenuOptions.PLAYER_1_HANDICAP));
 		Run("press DownArrow 2", "press LeftArrow 2");
