@@ -127,7 +127,7 @@ public class PF_StageSelectUI : MenuBase
         }
 
         gimmickEnabled = GameManager.CanUseGimmick();
-        modeObject.SetActive(gimmickEnabled);
+        modeObject.SetActive(gimmickEnabled && selectedNode.GetComponent<PF_StageSelectButton>().gimmickAvailable);
         if (!gimmickEnabled)
         {
             gimmickMode = false;
@@ -164,7 +164,7 @@ public class PF_StageSelectUI : MenuBase
         if (stageButton.type != PF_Environment.EnvironmentType.TODO)
         {
             GameManager.TransferData["SelectedStage"] = (int)selectedNode.GetComponent<PF_StageSelectButton>().type;
-            GameManager.TransferData["Gimmick"] = gimmickMode;
+            GameManager.TransferData["Gimmick"] = gimmickMode && stageButton.gimmickAvailable;
             startGameLabel.gameObject.SetActive(true);
             startGameLabel.text = "Starting Game!!";
             AudioManager.PlayOneShot2D(chooseSelectionSound, true);
@@ -197,7 +197,7 @@ public class PF_StageSelectUI : MenuBase
         else
         {
             levelNameLabel.text = PF_EnvironmentManager.GetEnvironmentDisplayName(button.type);
-            if (gimmickMode)
+            if (gimmickMode && button.gimmickAvailable)
             {
                 descriptionLabel.text = PF_EnvironmentManager.GetEnvironmentGimmickDescription(button.type);
                 gimmickTitle.text = PF_EnvironmentManager.GetEnvironmentGimmickTitle(button.type);
