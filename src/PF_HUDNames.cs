@@ -27,7 +27,10 @@ public class PF_HUDNames : MonoBehaviour
 			if (i >= n.Length)
 				names [i].gameObject.SetActive (false);
 			else
+			{
+				names [i].gameObject.SetActive (true);
 				names [i].text = n [i];
+			}
 		}
 	}
 

@@ -46,6 +46,7 @@ public class PF_LessonSwapping : PF_TutorialLesson {
     }
     public override bool StartChallenge() {
         base.StartChallenge();
+        swapCount = 0;
         PF_TutorialUI.instance.ShowProgressCounter(0, numberOfSwaps);
         // Hooks are added here, not in BeginLesson, so nothing fires during the explanation text.
         PF_GameplayManager.Players[0].SwapCommandDelegate += SwapCommandCallback;

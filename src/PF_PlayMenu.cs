@@ -82,8 +82,9 @@ public class PF_PlayMenu : MenuBase
 
        
 
-        // A controller with a button down this frame is stored under "RewiredController". If there
-        // is none, the entry is left as it was.
+        // The first controller with a button down this frame is stored under "RewiredController".
+        // If there is none, the entry is left as it was.
+        bool controllerFound = false;
         foreach (Rewired.Player player in Rewired.ReInput.players.GetPlayers(false))
         {
             foreach(Rewired.Controller controller in player.controllers.Controllers)
@@ -92,9 +93,12 @@ public class PF_PlayMenu : MenuBase
                 {
                     Debug.Log("Player 1 Controller Found: " + controller);
                     GameManager.TransferData["RewiredController"] = controller;
+                    controllerFound = true;
                     break;
                 }
             }           
+            if (controllerFound)
+                break;
         }
         // Local modes force offline mode and open game setup. Only ONLINE clears offline mode and
         // connects instead.
