@@ -51,6 +51,7 @@ public class PF_LessonAttack : PF_TutorialLesson {
     public override bool StartChallenge() {
         PF_GameplayManager.Playfield.AssignAllBlockColors(challengeColors);
         base.StartChallenge();
+        attackCount = 0;
         // Passing the colour now fixes the target at challenge start; attackCount is 0 here.
         StartCoroutine(HighlightDelay(attackColors[attackCount]));
         PF_TutorialUI.instance.ShowProgressCounter(0,numberOfAttacks);

@@ -52,6 +52,7 @@ public class PF_LessonWaveCrashing : PF_TutorialLesson {
     }
     public override bool StartChallenge() {
         base.StartChallenge();
+        waveCount = 0;
         PF_GameplayManager.Players[0].TakeHitDelegate += CharacterHit;
         PF_TutorialUI.instance.ShowProgressCounter(0,numberOfWaves);
         waveTimer = timeBeforeFirstWave;
