@@ -109,7 +109,6 @@ public class PF_StageSelectUI : MenuBase
 
         selectedNode = (SquareNode)stageGraph.nodes[0];
         stageSelectCursor.SelectNode(selectedNode);
-        UpdateStageInfo(selectedNode.GetComponent<PF_StageSelectButton>());
 
         inputDirection = new SquareNode.Adjacency[PF_GameSetupUI.instance.numHumanPlayers];
         playerInputTimer = new float[PF_GameSetupUI.instance.numHumanPlayers];
@@ -127,11 +126,13 @@ public class PF_StageSelectUI : MenuBase
         }
 
         gimmickEnabled = GameManager.CanUseGimmick();
-        modeObject.SetActive(gimmickEnabled && selectedNode.GetComponent<PF_StageSelectButton>().gimmickAvailable);
+        modeObject.SetActive(gimmickEnabled);
         if (!gimmickEnabled)
         {
             gimmickMode = false;
         }
+        // The first stage's info and mode selector follow this entry's gimmick flags.
+        UpdateStageInfo(selectedNode.GetComponent<PF_StageSelectButton>());
         UpdateGimmickModeUI();
     }
 
