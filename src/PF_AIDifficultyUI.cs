@@ -132,16 +132,16 @@ public class PF_AIDifficultyUI : MonoBehaviour {
     }
 
     private void ReceiveInput() {
-        float vertical = 0;
+        float horizontal = 0;
         // Left and right on the "Horizontal" axis of player 0 change the level, with a 0.1 dead
         // zone.
-        vertical = ReInput.players.GetPlayer(0).GetAxis("Horizontal");
+        horizontal = ReInput.players.GetPlayer(0).GetAxis("Horizontal");
 
         int change = 0;
-        if(vertical > 0.1f) {
+        if(horizontal > 0.1f) {
             change = 1;
         }
-        else if (vertical < -0.1f) {
+        else if (horizontal < -0.1f) {
             change = -1;
         }
         else {
