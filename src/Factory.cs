@@ -59,7 +59,7 @@ public class Factory : MonoBehaviour
 
         if (copy == null)
         {
-            copy = (GameObject)Object.Instantiate(prefab, position, rotation);
+            copy = Object.Instantiate(prefab, position, rotation);
             copy.transform.parent = cache.transform;
             pool.Add(copy);
             instance.prefabOfCopy[copy] = prefab;
