@@ -197,18 +197,18 @@ public class PF_ControlMappingUI : MenuBase {
 		}
 		
 	}
-	private void Mapper_InputMappedEvent (InputMapper.InputMappedEventData obj)
+	private void Mapper_InputMappedEvent (InputMapper.InputMappedEventData data)
 	{
 		buttonLabels[curSelection].gameObject.SetActive(true);
 		if(controller.type == ControllerType.Joystick)
 		{
 			// Joysticks show the element name and keyboards show the key code, the same as the
 			// Setup* label fill.
-			buttonLabels [curSelection].text = obj.actionElementMap.elementIdentifierName;
+			buttonLabels [curSelection].text = data.actionElementMap.elementIdentifierName;
 		}
 		else if (controller.type == ControllerType.Keyboard)
 		{
-			buttonLabels[curSelection].text = obj.actionElementMap.keyboardKeyCode.ToString();
+			buttonLabels[curSelection].text = data.actionElementMap.keyboardKeyCode.ToString();
 		}
 		
 		controlGroup.SetActive(false);
@@ -223,7 +223,7 @@ public class PF_ControlMappingUI : MenuBase {
 	/// Sequential variant: advances through every action, pausing DELAY_FOR_NEXT_INPUT between
 	/// them, and exits after the last one.
 	/// </summary>
-	private void Mapper_InputMappedEvent_AllInputs (InputMapper.InputMappedEventData obj)
+	private void Mapper_InputMappedEvent_AllInputs (InputMapper.InputMappedEventData data)
 	{
 		curSelection++;
 		if (curSelection >= (int)InputState.MAX)
@@ -248,7 +248,7 @@ public class PF_ControlMappingUI : MenuBase {
 		Exit ();
 	}
 
-	private void Mapper_TimedOutEvent (InputMapper.TimedOutEventData obj)
+	private void Mapper_TimedOutEvent (InputMapper.TimedOutEventData data)
 	{
 		buttonLabels [curSelection].gameObject.SetActive (true);
 		controlGroup.SetActive (false);
