@@ -75,7 +75,7 @@ public class PF_Character_Monk : PF_Character
 	protected override void DoSpecialAttack()
 	{
 		// The special uses the level before this call; the level rises only afterwards.
-		GameObject waveObj = Instantiate(specials[level].prefab, transform.position, Quaternion.identity);
+		Instantiate(specials[level].prefab, transform.position, Quaternion.identity);
 		LevelUp();
 	}
 

@@ -202,8 +202,7 @@ public class PF_Character_Robot : PF_Character
 		List<PF_Block> blocks = CurCell.block.GetBlockGroup();
 		// Each block beyond the special's cost adds one second. For example, 12 blocks at cost 10
 		// give 15 + 2 = 17 s.
-		float tempTime = overclockDuration + (blocks.Count - specials[0].cost);
-		SetOverclock(tempTime);
+		SetOverclock(overclockDuration + (blocks.Count - specials[0].cost));
 	}
     #endregion
 

@@ -127,8 +127,7 @@ public class PF_EndGamePlayerStatsUI : MonoBehaviour {
 	void ReceiveInput()
 	{
 		
-		float inputV = 0;
-		inputV = rewiredPlayer.GetAxis (VERTICAL_AXIS);
+		float inputV = rewiredPlayer.GetAxis (VERTICAL_AXIS);
 		// Dead zone is 0.2. At 300 units/s and 60 fps, the content moves 5 units per frame.
 		if (inputV < -0.2f)
 		{
