@@ -95,11 +95,11 @@ public abstract class PF_GameMode : MonoBehaviour {
         {
             // The colour is drawn from pooledRandomBlock, which the park gimmick may replace with
             // its own pool.
-            b.SetColor(((PF_Block)pooledRandomBlock.GetRandomObject().GetComponent<PF_Block>()).blockColor, true, false);
+            b.SetColor(pooledRandomBlock.GetRandomObject().GetComponent<PF_Block>().blockColor, true, false);
         }
         else
         {
-            b.SetColor(((PF_Block)pooledRandomBlock.GetRandomObject().GetComponent<PF_Block>()).blockColor, false, false);
+            b.SetColor(pooledRandomBlock.GetRandomObject().GetComponent<PF_Block>().blockColor, false, false);
         }
 
         b.SetCellImmediate(c);
