@@ -66,7 +66,7 @@ public class PF_GameModeSurvival : PF_GameMode
     private float crashTimer;
     private PF_ScoreDisplay scoreDisplay;
     private List<PF_Cell> attackGroup;
-    private int wavesCrashedThisFrame;
+    private int wavesCrashedInWindow;
     private int score;
     private int startingLinePos;
     private bool isHighscore;
@@ -172,12 +172,12 @@ public class PF_GameModeSurvival : PF_GameMode
                 crashTimer -= Time.deltaTime;
                 // Fires only once the crash window has run out with no further crash, paying 100
                 // per wave with the defaults, e.g. 3 waves give 300.
-                if (crashTimer <= 0f && wavesCrashedThisFrame > 0)
+                if (crashTimer <= 0f && wavesCrashedInWindow > 0)
                 {
                     AddPoints(
-                        (int)(wavesCrashedThisFrame * pointsPerWaveCrashed),
-                        "CRASH X" + wavesCrashedThisFrame);
-                    wavesCrashedThisFrame = 0;
+                        wavesCrashedInWindow * pointsPerWaveCrashed,
+                        "CRASH X" + wavesCrashedInWindow);
+                    wavesCrashedInWindow = 0;
                 }
                
                 // Manage the burst
@@ -258,9 +258,8 @@ public class PF_GameModeSurvival : PF_GameMode
 
     private void WaveWasCrashed()
     {
-        // Despite its name this counts crashes in the current grouping window, not in a single
-        // frame.
-        wavesCrashedThisFrame++;
+        // Counts crashes in the current grouping window, which each crash restarts.
+        wavesCrashedInWindow++;
         crashTimer = crashDelay;
     }
 
