@@ -249,9 +249,9 @@ public class PF_GameModeTargets : PF_GameMode
         PF_Cell target = potentials[UnityEngine.Random.Range(0, potentials.Count)];
 
         var prefab = randomTarget.GetRandomObject();
-        GameObject obj = Factory.Instantiate(prefab);
+        GameObject waveObject = Factory.Instantiate(prefab);
 
-        PF_TargetWave wave = obj.GetComponent<PF_TargetWave>();
+        PF_TargetWave wave = waveObject.GetComponent<PF_TargetWave>();
         wave.FireWave(environmentCharacter, target, targetLifetime);
 
         return wave; 
