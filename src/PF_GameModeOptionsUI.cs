@@ -553,19 +553,18 @@ public class PF_GameModeOptionsUI : MenuBase
 
     public string GetSpeedDescription()
     {
-        // Thresholds are fixed numbers. BOARD_WIDTH_MIN (10) also equals the default max speed, so
-        // the defaults of 0 and 10 give no speed word.
+        // Thresholds are fixed numbers, so the defaults of 0 and 10 give no speed word.
         if (MaxSpeed >= 20)
         {
             return "Hyperspeed";
         }
 
-        if (StartingSpeed > 0 || MaxSpeed > BOARD_WIDTH_MIN)
+        if (StartingSpeed > 0 || MaxSpeed > 10)
         {
             return "High Speed";
         }
 
-        if (MaxSpeed < BOARD_WIDTH_MIN)
+        if (MaxSpeed < 10)
         {
             return "Slow";
         }
