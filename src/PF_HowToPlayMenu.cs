@@ -82,12 +82,12 @@ public class PF_HowToPlayMenu : MenuBase
 
 	public override void ReceiveInput()
 	{
-		float num = 0f;
+		float axis = 0f;
 		// The first player with a nonzero axis drives paging.
 		foreach (Rewired.Player player in this.players)
 		{
-			num = player.GetAxis(this.menuAxis);
-			if (num != 0f)
+			axis = player.GetAxis(this.menuAxis);
+			if (axis != 0f)
 			{
 				break;
 			}
@@ -96,9 +96,9 @@ public class PF_HowToPlayMenu : MenuBase
 		// horizontal.
 		if (this.menuAxis == "Vertical")
 		{
-			num *= -1f;
+			axis *= -1f;
 		}
-		if (num < -0.01f)
+		if (axis < -0.01f)
 		{
 			this.changeTimer -= this.realTimeDelta;
 			if (this.changeTimer <= 0f)
@@ -107,7 +107,7 @@ public class PF_HowToPlayMenu : MenuBase
 				this.BackPressed();
 			}
 		}
-		else if (num > 0.01f)
+		else if (axis > 0.01f)
 		{
 			this.changeTimer -= this.realTimeDelta;
 			if (this.changeTimer <= 0f)
@@ -122,13 +122,13 @@ public class PF_HowToPlayMenu : MenuBase
 			// changeDelay.
 			this.changeTimer = 0f;
 		}
-		foreach (Rewired.Player player2 in this.players)
+		foreach (Rewired.Player player in this.players)
 		{
-			if (player2.GetButtonDown("Submit"))
+			if (player.GetButtonDown("Submit"))
 			{
 				this.OptionSelected();
 			}
-			if (player2.GetButtonDown("Back"))
+			if (player.GetButtonDown("Back"))
 			{
 				this.ExitPressed();
 			}
