@@ -57,8 +57,8 @@ public class PF_HowToPlayMenu : MenuBase
 	public override void OptionSelected(int option)
 	{
 		AudioManager.PlayOneShot2D(PF_SoundBank.OptionConfirmed, true);
-		// Only EXIT (0) loads the main menu; other options just play the sound.
-		if (option != 0)
+		// Only EXIT loads the main menu; other options just play the sound.
+		if (option != (int)Options.EXIT)
 		{
 			return;
 		}

@@ -263,27 +263,27 @@ public class PF_MainMenu : MenuBase
     {
         switch (option)
         {
-            case 0:
+            case (int)MenuOptions.PLAY:
                 Exit();
                 PF_PlayMenu.instance.Enter();
                 break;
 
-            case 1:
+            case (int)MenuOptions.HOW_TO_PLAY:
                 Exit();
                 howToOptions.Enter();
                 break;
 
-            case 2:
+            case (int)MenuOptions.OPTIONS:
                 Exit();
                 PF_OptionsMenu.instance.Enter();
                 break;
 
-            case 3:
+            case (int)MenuOptions.WANT_MORE:
                 Exit();
                 wantMoreMenu.Enter();
                 break;
 
-            case 4:
+            case (int)MenuOptions.EXIT:
                 Application.Quit();
                 break;
         }
