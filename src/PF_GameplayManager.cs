@@ -215,8 +215,8 @@ public class PF_GameplayManager : Photon.PunBehaviour {
 
 		//Start up the game...
 		if (PhotonNetwork.offlineMode) {
-			int width = (int)Mode.playfieldWidth;
-			int height = (int)Mode.playfieldHeight;
+			int width = Mode.playfieldWidth;
+			int height = Mode.playfieldHeight;
 			// Defaults to 3 hits to win unless TransferData overrides it. Width and Height in
 			// TransferData likewise replace the mode's own size.
 			int gameScore = 3;

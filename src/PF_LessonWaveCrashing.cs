@@ -78,7 +78,7 @@ public class PF_LessonWaveCrashing : PF_TutorialLesson {
         }
         // One wave per row, fired from the cell three columns in from the right edge.
         for( int i = 0; i < PF_GameplayManager.Playfield.Height; i++ ) {
-            GameObject o = Instantiate(Owner.environmentCharacter.wavePrefab) as GameObject;
+            GameObject o = Instantiate(Owner.environmentCharacter.wavePrefab);
             PF_Wave w = o.GetComponent<PF_Wave>();
             w.SetCell(PF_GameplayManager.Playfield.GetCell(PF_GameplayManager.Playfield.Width - 3, i));
             w.FireWave(Owner.environmentCharacter, PF_GameplayManager.Playfield.GetCell(PF_GameplayManager.Playfield.Width - 3, i), waveSpeed, 6);

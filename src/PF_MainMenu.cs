@@ -189,12 +189,12 @@ public class PF_MainMenu : MenuBase
         // plays only when the neighbor is a different node.
         if (selectedNode.neighbors[(int)direction] != null)
         {
-            if(selectedNode != (SquareNode)selectedNode.neighbors[(int)direction])
+            if(selectedNode != selectedNode.neighbors[(int)direction])
             {
                 AudioManager.PlayOneShot2D(moveCursorSound, true);
             }
 
-            selectedNode = (SquareNode)selectedNode.neighbors[(int)direction];
+            selectedNode = selectedNode.neighbors[(int)direction];
             selectedButton = selectedNode.content.GetComponent<Button>();
             // buttonValue becomes the option number that OptionSelected(int) switches on.
             curSelection = selectedButton.GetComponent<PF_MainMenuButton>().buttonValue;

@@ -336,12 +336,12 @@ public class PF_OnScreenKeyboard : MenuBase
     {
         if (selectedNode.neighbors[(int)direction] != null)
         {
-            if (selectedNode != (SquareNode)selectedNode.neighbors[(int)direction])
+            if (selectedNode != selectedNode.neighbors[(int)direction])
             {
                 AudioManager.PlayOneShot2D(moveCursorSound, true);
             }
 
-            selectedNode = (SquareNode)selectedNode.neighbors[(int)direction];
+            selectedNode = selectedNode.neighbors[(int)direction];
             currentKey = selectedNode.GetComponent<OnscreenKey>();
             curSelection = currentKey.Index;
             UpdateCursor(selectedNode);
