@@ -378,8 +378,7 @@ public class PF_GameplayManager : Photon.PunBehaviour {
 	}
 
 	public static GameObject SpawnWave(GameObject wavePrefab){
-		GameObject wave =  Factory.Instantiate (wavePrefab);
-		return wave;
+		return Factory.Instantiate (wavePrefab);
 	}
 
 	public static void TogglePause(){

@@ -252,8 +252,7 @@ public class PF_OnScreenKeyboard : MenuBase
                 // inputIndex back to match.
                 if (!string.IsNullOrEmpty(displayText.text))
                 {
-                    var writeText = displayText.text.ToCharArray();
-                    List<char> truncatedText = new List<char>(writeText);
+                    List<char> truncatedText = new List<char>(displayText.text.ToCharArray());
                     truncatedText.RemoveAt(truncatedText.Count - 1);
                     displayText.text = new string(truncatedText.ToArray());
                     inputIndex--;
