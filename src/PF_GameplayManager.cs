@@ -364,10 +364,10 @@ public class PF_GameplayManager : Photon.PunBehaviour {
 	public static PF_Block SpawnBlock (PF_Cell c){
 		PF_Block p = Mode.SpawnBlock (c);
 		AddBlock (p);
-		// Neighbor 2 is treated as the cell holding the block this one spawns above. The new block
-		// starts one unit on top of it, at zero scale, and grows in through the spawn animation.
-		if(c.GetNeighbor(2) != null && c.GetNeighbor(2).block != null){
-			Vector3 pos = c.GetNeighbor(2).block.transform.localPosition;
+		// Over a block in the cell below, the new block starts one unit on top of that block. It
+		// starts at zero scale and grows in through the spawn animation.
+		if(c.GetNeighbor(SquareNode.Adjacency.SOUTH) != null && c.GetNeighbor(SquareNode.Adjacency.SOUTH).block != null){
+			Vector3 pos = c.GetNeighbor(SquareNode.Adjacency.SOUTH).block.transform.localPosition;
 			pos.y += 1;
 			p.transform.localPosition = pos;
 		}
