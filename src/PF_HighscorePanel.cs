@@ -7,14 +7,14 @@ public class PF_HighscorePanel : MonoBehaviour {
 
 	public TextMeshProUGUI highScoreLabel;
 
-    /// <summary>
-    /// Shows the score as plain digits, without separators or padding.
-    /// </summary>
     public void SetTitle(string mode)
     {
         titleLabel.text = mode;
     }
 
+    /// <summary>
+    /// Shows the score as plain digits, without separators or padding.
+    /// </summary>
     public void SetScore(int score)
     {
         highScoreLabel.text = score.ToString();
