@@ -27,17 +27,17 @@ public class PF_InputDisplay : MonoBehaviour
     }
 
     /// <summary>
-    /// Elements 0 to 4 are toggled in Inputs enum order, so the array needs at least five entries
-    /// in that order.
+    /// Elements are toggled by their Inputs value, so the array needs at least five entries in
+    /// that order.
     /// </summary>
     public void ShowInputs(bool attack, bool swap, bool hype, bool cancel, bool move)
     {
         this.gameObject.SetActive(true);
-        inputDisplayElements[0].gameObject.SetActive(attack);
-        inputDisplayElements[1].gameObject.SetActive(swap);
-        inputDisplayElements[2].gameObject.SetActive(hype);
-        inputDisplayElements[3].gameObject.SetActive(cancel);
-        inputDisplayElements[4].gameObject.SetActive(move);
+        inputDisplayElements[(int)Inputs.ATTACK].gameObject.SetActive(attack);
+        inputDisplayElements[(int)Inputs.SWAP].gameObject.SetActive(swap);
+        inputDisplayElements[(int)Inputs.HYPE].gameObject.SetActive(hype);
+        inputDisplayElements[(int)Inputs.CANCEL_SWAP].gameObject.SetActive(cancel);
+        inputDisplayElements[(int)Inputs.MOVE].gameObject.SetActive(move);
     }
 
     /// <summary>
