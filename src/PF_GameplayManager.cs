@@ -625,19 +625,19 @@ public class PF_GameplayManager : Photon.PunBehaviour {
 	public GameObject GetGameMode(){
 		switch (GameManager.TransferData["SelectedMode"].ToString()) {
 			case "Versus":
-				return modePrefabs [0];
+				return modePrefabs [(int)GameMode.STANDARD];
 			case "Practice":
-				return modePrefabs [0];
+				return modePrefabs [(int)GameMode.STANDARD];
 			case "Endless":
-				return modePrefabs [2];
+				return modePrefabs [(int)GameMode.SURVIVAL];
 			case "Tutorial":
-				return modePrefabs [1];
+				return modePrefabs [(int)GameMode.TUTORIAL];
 			case "Targets":
-				return modePrefabs [3];
+				return modePrefabs [(int)GameMode.TARGETS];
 			case "Online":
-				return modePrefabs [0];
+				return modePrefabs [(int)GameMode.STANDARD];
 			case "Doubles":
-				return modePrefabs [4];
+				return modePrefabs [(int)GameMode.TAG_TEAM];
 			default:
 				return null;
 		}
