@@ -215,8 +215,8 @@ public class PF_GameplayManager : Photon.PunBehaviour {
 
 		//Start up the game...
 		if (PhotonNetwork.offlineMode) {
-			int width = (int)Mode.playfieldWidth;
-			int height = (int)Mode.playfieldHeight;
+			int width = Mode.playfieldWidth;
+			int height = Mode.playfieldHeight;
 			// Defaults to 3 hits to win unless TransferData overrides it. Width and Height in
 			// TransferData likewise replace the mode's own size.
 			int gameScore = 3;
@@ -364,10 +364,10 @@ public class PF_GameplayManager : Photon.PunBehaviour {
 	public static PF_Block SpawnBlock (PF_Cell c){
 		PF_Block p = Mode.SpawnBlock (c);
 		AddBlock (p);
-		// Neighbor 2 is treated as the cell holding the block this one spawns above. The new block
-		// starts one unit on top of it, at zero scale, and grows in through the spawn animation.
-		if(c.GetNeighbor(2) != null && c.GetNeighbor(2).block != null){
-			Vector3 pos = c.GetNeighbor(2).block.transform.localPosition;
+		// Over a block in the cell below, the new block starts one unit on top of that block. It
+		// starts at zero scale and grows in through the spawn animation.
+		if(c.GetNeighbor(SquareNode.Adjacency.SOUTH) != null && c.GetNeighbor(SquareNode.Adjacency.SOUTH).block != null){
+			Vector3 pos = c.GetNeighbor(SquareNode.Adjacency.SOUTH).block.transform.localPosition;
 			pos.y += 1;
 			p.transform.localPosition = pos;
 		}
@@ -378,8 +378,7 @@ public class PF_GameplayManager : Photon.PunBehaviour {
 	}
 
 	public static GameObject SpawnWave(GameObject wavePrefab){
-		GameObject wave =  Factory.Instantiate (wavePrefab);
-		return wave;
+		return Factory.Instantiate (wavePrefab);
 	}
 
 	public static void TogglePause(){
@@ -626,19 +625,19 @@ public class PF_GameplayManager : Photon.PunBehaviour {
 	public GameObject GetGameMode(){
 		switch (GameManager.TransferData["SelectedMode"].ToString()) {
 			case "Versus":
-				return modePrefabs [0];
+				return modePrefabs [(int)GameMode.STANDARD];
 			case "Practice":
-				return modePrefabs [0];
+				return modePrefabs [(int)GameMode.STANDARD];
 			case "Endless":
-				return modePrefabs [2];
+				return modePrefabs [(int)GameMode.SURVIVAL];
 			case "Tutorial":
-				return modePrefabs [1];
+				return modePrefabs [(int)GameMode.TUTORIAL];
 			case "Targets":
-				return modePrefabs [3];
+				return modePrefabs [(int)GameMode.TARGETS];
 			case "Online":
-				return modePrefabs [0];
+				return modePrefabs [(int)GameMode.STANDARD];
 			case "Doubles":
-				return modePrefabs [4];
+				return modePrefabs [(int)GameMode.TAG_TEAM];
 			default:
 				return null;
 		}

@@ -252,8 +252,7 @@ public class PF_OnScreenKeyboard : MenuBase
                 // inputIndex back to match.
                 if (!string.IsNullOrEmpty(displayText.text))
                 {
-                    var writeText = displayText.text.ToCharArray();
-                    List<char> truncatedText = new List<char>(writeText);
+                    List<char> truncatedText = new List<char>(displayText.text.ToCharArray());
                     truncatedText.RemoveAt(truncatedText.Count - 1);
                     displayText.text = new string(truncatedText.ToArray());
                     inputIndex--;
@@ -336,12 +335,12 @@ public class PF_OnScreenKeyboard : MenuBase
     {
         if (selectedNode.neighbors[(int)direction] != null)
         {
-            if (selectedNode != (SquareNode)selectedNode.neighbors[(int)direction])
+            if (selectedNode != selectedNode.neighbors[(int)direction])
             {
                 AudioManager.PlayOneShot2D(moveCursorSound, true);
             }
 
-            selectedNode = (SquareNode)selectedNode.neighbors[(int)direction];
+            selectedNode = selectedNode.neighbors[(int)direction];
             currentKey = selectedNode.GetComponent<OnscreenKey>();
             curSelection = currentKey.Index;
             UpdateCursor(selectedNode);
