@@ -105,9 +105,9 @@ public class PF_PlayerNumberMenu : MenuBase
         if (selectedNode.neighbors[(int)direction] != null)
         {
             // The sound plays only when the neighbor is a different node.
-            if (selectedNode != (SquareNode)selectedNode.neighbors[(int)direction])
+            if (selectedNode != selectedNode.neighbors[(int)direction])
                 AudioManager.PlayOneShot2D(moveCursorSound, true);
-            selectedNode = (SquareNode)selectedNode.neighbors[(int)direction];
+            selectedNode = selectedNode.neighbors[(int)direction];
             selectedButton = selectedNode.content.GetComponent<Button>();
             // buttonValue becomes curSelection, which OptionSelected maps onto MenuOptions.
             curSelection = selectedButton.GetComponent<PF_MainMenuButton>().buttonValue;

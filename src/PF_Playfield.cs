@@ -590,7 +590,7 @@ public class PF_Playfield : MonoBehaviour
 		PF_HandicapShield[,] shields = new PF_HandicapShield[2, leftShieldPositions.Length];
 		for (int i = 0; i < h[0]; i++) {
 			// When inverted, each team's shields use the other side's anchor transforms.
-			GameObject tempObj = (GameObject)Instantiate (shieldPrefab, GameManager.Inverted ? rightShieldPositions [i] : leftShieldPositions [i], false);
+			GameObject tempObj = Instantiate (shieldPrefab, GameManager.Inverted ? rightShieldPositions [i] : leftShieldPositions [i], false);
 			shields [0, i] = tempObj.GetComponent<PF_HandicapShield> ();
 			if (GameManager.Inverted) {
 				// Shield i sits i + 1 columns out from the centre column. With width 12, the left
@@ -602,7 +602,7 @@ public class PF_Playfield : MonoBehaviour
 			}
 		}
 		for (int i = 0; i < h[1]; i++) {
-			GameObject tempObj = (GameObject)Instantiate (shieldPrefab, GameManager.Inverted ? leftShieldPositions [i] : rightShieldPositions [i], false);
+			GameObject tempObj = Instantiate (shieldPrefab, GameManager.Inverted ? leftShieldPositions [i] : rightShieldPositions [i], false);
 			shields [1, i] = tempObj.GetComponent<PF_HandicapShield> ();
 			if (GameManager.Inverted) {
 				shields [1, i].Setup (PF_Character.Side.RIGHT, grid.width / 2 - (i + 1));

@@ -96,7 +96,7 @@ public class PF_PopupGroup : MonoBehaviour
 
     public void AddPopup(string text)
     {
-        GameObject p = Instantiate(popupPrefab) as GameObject;
+        GameObject p = Instantiate(popupPrefab);
         PF_Popup popup = p.GetComponent<PF_Popup>();
 
         // Slightly delay the popup if multiple popups were created this frame

@@ -82,7 +82,7 @@ public class PF_ScoreDisplay : MonoBehaviour {
     /// The score label is not changed here; the value is added when the popup arrives.
     /// </summary>
     public void AddScorePopup(string message, int value) {
-        GameObject newScorePopupInstance = Instantiate(scorePopupPrefab, popupParent) as GameObject;
+        GameObject newScorePopupInstance = Instantiate(scorePopupPrefab, popupParent);
         PF_ScorePopup newPopup = newScorePopupInstance.GetComponent<PF_ScorePopup>();
 
         newPopup.Setup(message + " +" + value.ToString(), value);

@@ -107,7 +107,7 @@ public class PF_StageSelectUI : MenuBase
 
         playerControlAssignments = PF_GameSetupUI.instance.PlayerControlAssignments;
 
-        selectedNode = (SquareNode)stageGraph.nodes[0];
+        selectedNode = stageGraph.nodes[0];
         stageSelectCursor.SelectNode(selectedNode);
 
         inputDirection = new SquareNode.Adjacency[PF_GameSetupUI.instance.numHumanPlayers];
@@ -153,7 +153,7 @@ public class PF_StageSelectUI : MenuBase
 
     void MoveCursor(SquareNode.Adjacency direction)
     {
-        selectedNode = (SquareNode)selectedNode.neighbors[(int)direction];
+        selectedNode = selectedNode.neighbors[(int)direction];
         stageSelectCursor.SelectNode(selectedNode);
         UpdateStageInfo(selectedNode.GetComponent<PF_StageSelectButton>());
     }
