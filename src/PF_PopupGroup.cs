@@ -100,7 +100,7 @@ public class PF_PopupGroup : MonoBehaviour
         PF_Popup popup = p.GetComponent<PF_Popup>();
 
         // Slightly delay the popup if multiple popups were created this frame
-        float extra = multiplePopupsDelay * (float)popupsAddedThisFrame;
+        float extra = multiplePopupsDelay * popupsAddedThisFrame;
         // The third popup in a frame gets 0.25 * 2 = 0.5 extra seconds of life, matching its later
         // slide-in.
         popup.Setup(text, defaultPopupHeight, popupLifeTime + extra);

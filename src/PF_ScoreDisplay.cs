@@ -37,7 +37,7 @@ public class PF_ScoreDisplay : MonoBehaviour {
     void Update() {
         // Popups rise faster as the queue grows, clamped at the max. Example: 50 and 100, 2 of 5
         // queued gives 70.
-        float s = Mathf.Lerp(baseMovementSpeed, maxMovementSped, (float)scorePopupInstances.Count / (float)maxQueueSize);
+        float s = Mathf.Lerp(baseMovementSpeed, maxMovementSped, (float)scorePopupInstances.Count / maxQueueSize);
         int scoreToAdd = 0;
 
         if (scorePopupInstances.Count > 0) {
