@@ -215,18 +215,16 @@ public class PF_Team : MonoBehaviour
     //  celebrating, then deactivate the hype lines.
     public void PlayerHypeEnded(int playerSlot)
     {
-        // Despite its name, this flag is true while some member is still celebrating; the lines go
-        // off only when nobody is.
-        bool allHypeOver = false;
+        bool someoneStillHype = false;
         for(int i = 0; i < characters.Length; i++)
         {
             if(characters != null && characters[i].IsHype == true)
             {
-                allHypeOver = true;
+                someoneStillHype = true;
                 break;
             }
         }
-        if (!allHypeOver)
+        if (!someoneStillHype)
         {
             PF_Playfield.EnableHypeLines(teamSlot, false);
         }
