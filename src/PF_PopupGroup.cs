@@ -96,11 +96,11 @@ public class PF_PopupGroup : MonoBehaviour
 
     public void AddPopup(string text)
     {
-        GameObject p = Instantiate(popupPrefab) as GameObject;
+        GameObject p = Instantiate(popupPrefab);
         PF_Popup popup = p.GetComponent<PF_Popup>();
 
         // Slightly delay the popup if multiple popups were created this frame
-        float extra = multiplePopupsDelay * (float)popupsAddedThisFrame;
+        float extra = multiplePopupsDelay * popupsAddedThisFrame;
         // The third popup in a frame gets 0.25 * 2 = 0.5 extra seconds of life, matching its later
         // slide-in.
         popup.Setup(text, defaultPopupHeight, popupLifeTime + extra);
