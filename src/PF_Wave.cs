@@ -161,7 +161,7 @@ public class PF_Wave : SquareNode {
 
     public void SetCrashWave(PF_Wave wave)
     {
-        PF_Wave tempWave = crashingWave;
+        PF_Wave previousWave = crashingWave;
 
         crashingWave = wave;
 
@@ -169,7 +169,7 @@ public class PF_Wave : SquareNode {
         {
             // On a chained crash the new shrink starts from where the previous crash was heading,
             // not from the current mesh scale.
-            if (tempWave != null) {
+            if (previousWave != null) {
                 startingCrashScale = endingCrashScale;
             }
 
