@@ -542,7 +542,6 @@ public class PF_Wave : SquareNode {
     void CreateBarrier()
     {
         PF_Cell cell = PF_GameplayManager.Playfield.GetCell(transform.position);
-        int height = waveSize;
 
         if (cell == null) // This can happen if the wave manages to escape the playfield boundaries
         {
