@@ -65,8 +65,8 @@ public class PF_XPUI : MonoBehaviour {
                 AnimateLevelUp();
                 if (xpForNextLevel != totalXP) {        //level has increased
                     xpFill.fillAmount = 0;
-                    int xpForLevel = totalXP - PF_UnlockManager.GetXPForLevel(PF_UnlockManager.GetLevel());
-                    Display(PF_UnlockManager.GetLevel(), xpForLevel, totalXP, PF_UnlockManager.GetXPForNextLevel(), false);
+                    int xpIntoLevel = totalXP - PF_UnlockManager.GetXPForLevel(PF_UnlockManager.GetLevel());
+                    Display(PF_UnlockManager.GetLevel(), xpIntoLevel, totalXP, PF_UnlockManager.GetXPForNextLevel(), false);
                 }
 			}
 		}
