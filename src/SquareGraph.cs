@@ -55,7 +55,7 @@ public class SquareGraph : MonoBehaviour
         {
             for (int y = 0; y < rows; y++)
             {
-                GameObject go = (GameObject)Instantiate(nodePrefab);
+                GameObject go = Instantiate(nodePrefab);
                 go.name = "Cell " + x + ", " + y;
                 go.transform.SetParent(transform, false);
                 go.transform.localPosition = new Vector3(x, 0, y);
