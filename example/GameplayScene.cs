@@ -320,7 +320,7 @@ public static class GameplayScene
 	/// <summary>The stage's own computer character, held inside a mode prefab.</summary>
 	static PF_Character EnvironmentCharacter(GameObject mode)
 	{
-		GameObject env = (GameObject)Object.Instantiate(Fighters.All[(int)PF_Character.CharacterType.ENVIRONMENT], mode.transform);
+		GameObject env = Object.Instantiate(Fighters.All[(int)PF_Character.CharacterType.ENVIRONMENT], mode.transform);
 		env.name = "EnvironmentCharacter";
 		return env.GetComponent<PF_Character>();
 	}
