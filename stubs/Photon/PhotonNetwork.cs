@@ -152,7 +152,6 @@ public static class PhotonNetwork
     private static bool Create(string roomName, RoomOptions roomOptions)
     {
         if (!ReadyForRoom()) return false;
-        State before = state;
         state = State.JoiningRoom;
         Answer(() =>
         {
