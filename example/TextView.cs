@@ -98,8 +98,7 @@ public static class TextView
 	{
 		FieldInfo f = menu.GetType().GetField("selectedNode", BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
 		if (f == null || !typeof(SquareNode).IsAssignableFrom(f.FieldType)) return null;
-		SquareNode node = (SquareNode)f.GetValue(menu);
-		return node == null ? null : node;
+		return (SquareNode)f.GetValue(menu);
 	}
 
 	static string Label(SquareNode node)
