@@ -172,10 +172,10 @@ public static class Program
 
 	static void Set(List<Press> keys, bool down)
 	{
-		foreach (Press i in keys)
+		foreach (Press press in keys)
 		{
-			if (i.padButton >= 0) Controls.SetPad(i.padButton, down);
-			else HostLoop.SetKey(i.key, down);
+			if (press.padButton >= 0) Controls.SetPad(press.padButton, down);
+			else HostLoop.SetKey(press.key, down);
 		}
 	}
 
