@@ -44,7 +44,7 @@ public abstract class MenuBase : MonoBehaviour
     /// </summary>
     protected int controllerWithFocus;
 
-    private const float DEAD_ZONE = 0.2f;
+    protected const float DEAD_ZONE = 0.2f;
 
     protected void Awake()
     {

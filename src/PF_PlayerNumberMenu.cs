@@ -63,22 +63,22 @@ public class PF_PlayerNumberMenu : MenuBase
                 OptionSelected();
         }
 
-        // Both axes share a 0.2 dead zone, and the larger axis decides the direction, so (0.5,
+        // Both axes share the dead zone, and the larger axis decides the direction, so (0.5,
         // -0.7) gives SOUTH.
-        if (Mathf.Abs(horizontal) <= 0.2f && Mathf.Abs(vertical) <= 0.2f)
+        if (Mathf.Abs(horizontal) <= DEAD_ZONE && Mathf.Abs(vertical) <= DEAD_ZONE)
             inputDirection = SquareNode.Adjacency.NONE;
         else if (Mathf.Abs(horizontal) > Mathf.Abs(vertical))
         {
-            if (horizontal < -0.2f)
+            if (horizontal < -DEAD_ZONE)
                 inputDirection = SquareNode.Adjacency.WEST;
-            else if (horizontal > 0.2f)
+            else if (horizontal > DEAD_ZONE)
                 inputDirection = SquareNode.Adjacency.EAST;
         }
         else
         {
-            if (vertical < -0.2f)
+            if (vertical < -DEAD_ZONE)
                 inputDirection = SquareNode.Adjacency.SOUTH;
-            else if (vertical > 0.2f)
+            else if (vertical > DEAD_ZONE)
                 inputDirection = SquareNode.Adjacency.NORTH;
         }
 
