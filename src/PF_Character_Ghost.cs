@@ -98,8 +98,8 @@ public class PF_Character_Ghost : PF_Character
         {
             // Duplicate cells are skipped, so a cell walked over several times gets only one
             // after-image.
-            if (!cells.Contains(cellTrail[i].c))
-                cells.Add(cellTrail[i].c);
+            if (!cells.Contains(cellTrail[i].cell))
+                cells.Add(cellTrail[i].cell);
         }
 
         afterImages = new PF_GhostAfterImage[cells.Count];
@@ -121,11 +121,11 @@ public class PF_Character_Ghost : PF_Character
         // Each distinct trail cell fires exactly one wave, however many times it was visited.
         for (int i=0;i<cellTrail.Count;i++)
         {
-            if(!cellsCovered.Contains(cellTrail[i].c))
+            if(!cellsCovered.Contains(cellTrail[i].cell))
             {
-                var wave = specials[0].Fire(this, cellTrail[i].c.xCoord, cellTrail[i].c.yCoord, false);
+                var wave = specials[0].Fire(this, cellTrail[i].cell.xCoord, cellTrail[i].cell.yCoord, false);
                 spawnedWaves.Add(wave.GetComponentInChildren<PF_Wave>());
-                cellsCovered.Add(cellTrail[i].c);
+                cellsCovered.Add(cellTrail[i].cell);
             }
         }
 
@@ -310,12 +310,12 @@ public class PF_Character_Ghost : PF_Character
 /// </summary>
 class CellTrailStep
 {
-    public PF_Cell c;
+    public PF_Cell cell;
     public float timestamp;
 
     public CellTrailStep(PF_Cell cell)
     {
-        c = cell;
+        this.cell = cell;
         timestamp = Time.time;
     }
 }
