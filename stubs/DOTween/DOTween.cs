@@ -1,6 +1,6 @@
 // Stand-in for DOTween (DG.Tweening): the DOTween class and its manager.
 // This is a stand-in written for the plain .NET build. The running tweens are kept in one
-// list and advanced each frame from UnityEngine.HostLoop.Tweens, after LateUpdate.
+// list and advanced each frame from UnityEngine.HostLoop.AfterLateUpdate.
 using System;
 using System.Collections.Generic;
 using System.Runtime.ExceptionServices;
@@ -14,7 +14,7 @@ namespace DG.Tweening
 
         static DOTween()
         {
-            HostLoop.Tweens += Update;
+            HostLoop.AfterLateUpdate += Update;
         }
 
         public static Sequence Sequence()

@@ -8,6 +8,6 @@ internal static class PhotonFrameHook
     {
         if (hooked) return;
         hooked = true;
-        UnityEngine.HostLoop.Tweens += PhotonNetwork.Service;
+        UnityEngine.HostLoop.AfterLateUpdate += PhotonNetwork.Service;
     }
 }

@@ -10,7 +10,7 @@ namespace Rewired
         {
             if (hooked) return;
             hooked = true;
-            UnityEngine.HostLoop.Tweens += Frame;
+            UnityEngine.HostLoop.AfterLateUpdate += Frame;
         }
 
         private static void Frame()

@@ -39,7 +39,7 @@ namespace UnityEngine
 
         static AudioSource()
         {
-            HostLoop.Tweens += Tick;
+            HostLoop.AfterLateUpdate += Tick;
         }
 
         static void Tick()

@@ -105,7 +105,7 @@ namespace UnityEngine
                 Engine.Log("Coroutine couldn't be started because the the game object '" + name + "' is inactive!");
                 return null;
             }
-            Coroutine c = new Coroutine(this, routine, null);
+            Coroutine c = new Coroutine(this, routine);
             Engine.coroutines.Add(c);
             c.Step(Coroutine.Phase.Start);
             return c;

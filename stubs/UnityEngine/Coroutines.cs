@@ -51,8 +51,6 @@ namespace UnityEngine
         enum Wait { NextFrame, Seconds, EndOfFrame, Routine }
 
         internal readonly MonoBehaviour owner;
-        internal readonly IEnumerator root;
-        internal string methodName;
         internal bool done;
         readonly Stack<IEnumerator> stack = new Stack<IEnumerator>();
         Wait wait;
@@ -61,11 +59,9 @@ namespace UnityEngine
         Coroutine waitFor;
         bool yieldedAtEnd;
 
-        internal Coroutine(MonoBehaviour owner, IEnumerator routine, string methodName)
+        internal Coroutine(MonoBehaviour owner, IEnumerator routine)
         {
             this.owner = owner;
-            root = routine;
-            this.methodName = methodName;
             stack.Push(routine);
         }
 

@@ -10,8 +10,9 @@ namespace UnityEngine
 {
     public static class HostLoop
     {
-        /// <summary>Raised once a frame after LateUpdate; the DOTween and iTween stand-ins tick on it.</summary>
-        public static event Action Tweens;
+        /// <summary>Raised once a frame after LateUpdate; the DOTween and iTween tweens, the audio clocks, the
+        /// Photon stand-in's answers and Rewired's input mappers tick on it.</summary>
+        public static event Action AfterLateUpdate;
 
         // ---------------------------------------------------------------- registration
 
@@ -108,9 +109,9 @@ namespace UnityEngine
             foreach (MonoBehaviour b in scripts)
                 if (b.m_EnableCalled && b.m_Started && !b.m_Destroyed) Engine.CallNoArg(b, "LateUpdate");
 
-            if (Tweens != null)
+            if (AfterLateUpdate != null)
             {
-                try { Tweens(); }
+                try { AfterLateUpdate(); }
                 catch (Exception e) { Engine.Report(e); }
             }
 

@@ -1,7 +1,7 @@
 // Stand-in for iTween (the global iTween class).
 // This is a stand-in written for the plain .NET build. Each call reads its settings from the
 // hash, waits out its delay and then moves, scales, shakes or fades over its time; the
-// running tweens are advanced each frame from UnityEngine.HostLoop.Tweens, after LateUpdate.
+// running tweens are advanced each frame from UnityEngine.HostLoop.AfterLateUpdate.
 // When a tween ends, its oncomplete method is sent as a message to oncompletetarget (or to
 // the tweened object).
 using System;
@@ -48,7 +48,7 @@ public class iTween
 
     static iTween()
     {
-        HostLoop.Tweens += Update;
+        HostLoop.AfterLateUpdate += Update;
     }
 
     iTween(GameObject target, Kind kind, Hashtable args)
