@@ -506,21 +506,21 @@ public class PF_GameplayManager : Photon.PunBehaviour {
 	}
 
 	public static void SpawnPlayerEverywhere(GameObject characterPrefab, int index, PF_Character.Side side){
-		int id1 = PhotonNetwork.AllocateViewID ();
+		int viewID = PhotonNetwork.AllocateViewID ();
 		PhotonView view = instance.GetComponent<PhotonView>();
 		// Sent buffered, so players who join later also spawn this character, using the same
 		// allocated view ID on every client.
-		view.RPC ("SpawnOnNetwork", PhotonTargets.AllBuffered, new object[]{characterPrefab.GetComponent<PF_Character>().GetCharacterType(), index, side, instance.transform.position, instance.transform.rotation, id1 });
+		view.RPC ("SpawnOnNetwork", PhotonTargets.AllBuffered, new object[]{characterPrefab.GetComponent<PF_Character>().GetCharacterType(), index, side, instance.transform.position, instance.transform.rotation, viewID });
 	}
 
 	[PunRPC]
-	private void SpawnOnNetwork(PF_Character.CharacterType character, int index, PF_Character.Side side, Vector3 pos, Quaternion rot, int id1){
+	private void SpawnOnNetwork(PF_Character.CharacterType character, int index, PF_Character.Side side, Vector3 pos, Quaternion rot, int viewID){
 		GameObject newPlayer;
 		newPlayer = InitializePlayer (GameManager.instance.characters[(int)character].gameObject, index, side);
 		// Every networked player reads the palette and controller from entry 0 of TransferData.
 		newPlayer.GetComponent<PF_Character> ().SelectedPalette = (int)GameManager.TransferData[PALETTE+0];
 		PhotonView[] views = newPlayer.GetComponentsInChildren<PhotonView>();
-		views[0].viewID = id1;
+		views[0].viewID = viewID;
 		// Photon player IDs start at 1, so slot 0 belongs to player 1 and slot 1 to player 2.
 		views [0].ownerId = index + 1;
 		if (views [0].ownerId == PhotonNetwork.player.ID) {
