@@ -233,7 +233,7 @@ public class PF_GameModeOptionsUI : MenuBase
 
         // 0.2 is a dead zone. Holding the stick repeats a change every optionChangeDelay seconds,
         // and releasing it zeroes the timer so the next push acts at once.
-        if (Mathf.Abs(axis) > 0.2f)
+        if (Mathf.Abs(axis) > DEAD_ZONE)
         {
             if (optionChangeTimer <= 0.0f && curSelection < OptionChange.Length)
             {

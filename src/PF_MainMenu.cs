@@ -131,18 +131,18 @@ public class PF_MainMenu : MenuBase
 
         // A 0.2 dead zone applies and the larger axis wins. For example, horizontal 0.5 and
         // vertical 0.3 gives EAST, and a tie goes to the vertical branch.
-        if (Mathf.Abs(horizontalR) <= 0.2f && Mathf.Abs(verticalR) <= 0.2f)
+        if (Mathf.Abs(horizontalR) <= DEAD_ZONE && Mathf.Abs(verticalR) <= DEAD_ZONE)
         {
             inputDirection = SquareNode.Adjacency.NONE;
         }
         else if (Mathf.Abs(horizontalR) > Mathf.Abs(verticalR))
         {
-            if (horizontalR < -0.2f)
+            if (horizontalR < -DEAD_ZONE)
             {
                 inputDirection = SquareNode.Adjacency.WEST;
 
             }
-            else if (horizontalR > 0.2f)
+            else if (horizontalR > DEAD_ZONE)
             {
                 inputDirection = SquareNode.Adjacency.EAST;
 
@@ -152,12 +152,12 @@ public class PF_MainMenu : MenuBase
         }
         else
         {
-            if (verticalR < -0.2f)
+            if (verticalR < -DEAD_ZONE)
             {
                 inputDirection = SquareNode.Adjacency.SOUTH;
 
             }
-            else if (verticalR > 0.2f)
+            else if (verticalR > DEAD_ZONE)
             {
                 inputDirection = SquareNode.Adjacency.NORTH;
             }

@@ -111,18 +111,18 @@ public class PF_OnScreenKeyboard : MenuBase
         }
 
         // Same 0.2 dead zone and dominant-axis rule as the main menu, but no idle timer.
-        if (Mathf.Abs(horizontalR) <= 0.2f && Mathf.Abs(verticalR) <= 0.2f)
+        if (Mathf.Abs(horizontalR) <= DEAD_ZONE && Mathf.Abs(verticalR) <= DEAD_ZONE)
         {
             inputDirection = SquareNode.Adjacency.NONE;
         }
         else if (Mathf.Abs(horizontalR) > Mathf.Abs(verticalR))
         {
-            if (horizontalR < -0.2f)
+            if (horizontalR < -DEAD_ZONE)
             {
                 inputDirection = SquareNode.Adjacency.WEST;
 
             }
-            else if (horizontalR > 0.2f)
+            else if (horizontalR > DEAD_ZONE)
             {
                 inputDirection = SquareNode.Adjacency.EAST;
 
@@ -130,12 +130,12 @@ public class PF_OnScreenKeyboard : MenuBase
         }
         else
         {
-            if (verticalR < -0.2f)
+            if (verticalR < -DEAD_ZONE)
             {
                 inputDirection = SquareNode.Adjacency.SOUTH;
 
             }
-            else if (verticalR > 0.2f)
+            else if (verticalR > DEAD_ZONE)
             {
                 inputDirection = SquareNode.Adjacency.NORTH;
             }

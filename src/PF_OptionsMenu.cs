@@ -159,7 +159,7 @@ public class PF_OptionsMenu : MenuBase {
         }
 
         // Axis values between -0.2 and 0.2 count as no input.
-        if (horizontalAxis < -0.2f)
+        if (horizontalAxis < -DEAD_ZONE)
         {
             // The timer is reset to 0 on release, so the first push acts at once. Holding the
             // stick then repeats every volumeChangeDelay seconds.
@@ -187,7 +187,7 @@ public class PF_OptionsMenu : MenuBase {
                 }
             }
         }
-        else if (horizontalAxis > 0.2f)
+        else if (horizontalAxis > DEAD_ZONE)
         {
             volumeChangeTimer -= realTimeDelta;
             if (volumeChangeTimer <= 0f)
