@@ -161,7 +161,7 @@ public class PF_Barrier : MonoBehaviour {
 
 	public void SetTicks(int t) {
 		ticks = t;
-		fillSprite.fillAmount = (float)ticks / (float)ticksPerLevel;
+		fillSprite.fillAmount = (float)ticks / ticksPerLevel;
 	}
 	
 	public void SetSize(int h) {

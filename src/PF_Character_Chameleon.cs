@@ -61,7 +61,7 @@ public class PF_Character_Chameleon : PF_Character {
     {
         get
         {
-            return (float)currentPaints / (float)maxPaint;
+            return (float)currentPaints / maxPaint;
         }
     }
 

@@ -135,7 +135,7 @@ public class PF_Character_Ghost : PF_Character
 		// 1 play at 1/(6/2) ≈ 0.33 each; 2 or fewer keep full volume.
 		if (spawnedWaves.Count > 2)
 		{
-			volume = AudioManager.SfxVolume / ((float)spawnedWaves.Count / 2f);
+			volume = AudioManager.SfxVolume / (spawnedWaves.Count / 2f);
 		}
 
 		foreach(var s in spawnedWaves)

@@ -93,7 +93,7 @@ public class PF_Character_Villain : PF_Character
                 // each wave plays at SFX volume / 4.
                 if (blocks.Length > 2)
                 {
-                    waveObj.GetComponentInChildren<AudioSource>().volume = AudioManager.SfxVolume/((float)blocks.Length/2f);
+                    waveObj.GetComponentInChildren<AudioSource>().volume = AudioManager.SfxVolume/(blocks.Length/2f);
                 }
 
 				if (useOldSpecial)

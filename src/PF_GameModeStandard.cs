@@ -210,10 +210,10 @@ public class PF_GameModeStandard : PF_GameMode {
             }
             PF_GameplayManager.Players[i].enabled = false;
 
-            float xPos = i % 2 == 0 ? 1.0f : ((float)PF_GameplayManager.Playfield.Width - 2.0f);
+            float xPos = i % 2 == 0 ? 1.0f : (PF_GameplayManager.Playfield.Width - 2.0f);
             // Slots 1 and 2 spawn near the top row and the others near the bottom, while even
             // slots spawn at the left edge and odd slots at the right.
-            float yPos = (i > 0 && i < 3) ? ((float)PF_GameplayManager.Playfield.Height - 2.0f) : 1.0f;
+            float yPos = (i > 0 && i < 3) ? (PF_GameplayManager.Playfield.Height - 2.0f) : 1.0f;
             PF_GameplayManager.Players[i].Spawn(new Vector2(xPos, yPos));
         }
 
@@ -309,8 +309,8 @@ public class PF_GameModeStandard : PF_GameMode {
             }
             PF_GameplayManager.Players[i].enabled = false;
 			
-			float xPos = i % 2 == 0 ? 1.0f : ((float)PF_GameplayManager.Playfield.Width - 2.0f);
-			float yPos = (i > 0 && i < 3) ? ((float)PF_GameplayManager.Playfield.Height - 2.0f) : 1.0f;
+			float xPos = i % 2 == 0 ? 1.0f : (PF_GameplayManager.Playfield.Width - 2.0f);
+			float yPos = (i > 0 && i < 3) ? (PF_GameplayManager.Playfield.Height - 2.0f) : 1.0f;
             PF_GameplayManager.Players[i].Spawn(new Vector2(xPos, yPos));
         }
 

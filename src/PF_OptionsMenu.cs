@@ -54,7 +54,7 @@ public class PF_OptionsMenu : MenuBase {
                 // exact float equality can fail. The break stops one resolution from being added
                 // twice when several ratios match, and a size the display offers at several
                 // refresh rates is listed once.
-                if(Mathf.Approximately(((float)Screen.resolutions[i].width / (float)Screen.resolutions[i].height), GameManager.SupportedAspectRatios[j].x / GameManager.SupportedAspectRatios[j].y))
+                if(Mathf.Approximately(((float)Screen.resolutions[i].width / Screen.resolutions[i].height), GameManager.SupportedAspectRatios[j].x / GameManager.SupportedAspectRatios[j].y))
                 {
                     Resolution r = Screen.resolutions[i];
                     if (!resolutionsList.Exists(x => x.width == r.width && x.height == r.height))
