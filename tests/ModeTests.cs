@@ -51,7 +51,7 @@ public class ModeTests
 		return string.Concat(PF_Playfield.instance.Cells.Where(c => c.xCoord >= 8).Select(c => c.block == null ? "." : c.block.blockColor.ToString()[0].ToString()));
 	}
 
-	static void MoveTo(string key, int times)
+	internal static void MoveTo(string key, int times)
 	{
 		for (int i = 0; i < times; i++) Play.Run("press " + key, "wait 0.3");
 	}

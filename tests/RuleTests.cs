@@ -236,7 +236,8 @@ public class RuleTests
 		Assert.Contains("DANGER", Play.Show());
 		Until(() => P(0).curState == PF_Character.State.STANDING && P(1).curState == PF_Character.State.STANDING, 5);
 		int row = P(1).CurCell.yCoord;
-		for (int y = P(0).CurCell.yCoord; y != row; y += y < row ? 1 : -1) Play.Run(y < row ? "press UpArrow" : "press DownArrow", "wait 0.3");
+		int y = P(0).CurCell.yCoord;
+		ModeTests.MoveTo(row > y ? "UpArrow" : "DownArrow", Mathf.Abs(row - y));
 		Board(Enumerable.Repeat("", row).Concat(new[] { "BBB" }).ToArray());
 		Play.Run("press Z");
 		Until(() => Line == 5, 3);
